@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace MiroLor.Blitz.Menu
+{
+	using strange.extensions.signal.impl;
+
+	/// <summary>
+	/// Relays the UICenterOnChild center event as a typed Item_Award signal.
+	/// </summary>
+	public class ViewLayout_Awards : View_Layout
+	{
+		public Signal<Item_Award> centerGrid = new Signal<Item_Award>();
+
+		public GameObject itemPrefab;
+		public UIGrid grid;
+
+		public override void Init()
+		{
+			base.Init();
+
+			if (grid)
+			{
+				UICenterOnChild _centerGrid = grid.GetComponent<UICenterOnChild>();
+				if (_centerGrid)
+				{
+					// Assigns onCenter rather than adding to it, so any handler set on the
+					// component before this is replaced.
+					_centerGrid.onCenter = OnCenterGrid;
+				}
+			}
+		}
+
+		private void OnCenterGrid(GameObject centeredObject)
+		{
+			centerGrid.Dispatch(centeredObject.GetComponent<Item_Award>());
+		}
+	}
+}
