@@ -49,4 +49,8 @@ namespace MiroLor.Blitz.Game
 			injectionBinder.Bind<Signal_ShowTutorial>().ToSingleton();
 	 	}
 	}
+
+	public class Signal_SwitchLayout : Signal<Enum_Layout> {}
+
+	public class Signal_ShowTutorial : Signal<Model_Tutorial> {}
 }

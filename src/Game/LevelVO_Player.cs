@@ -288,7 +288,7 @@ namespace MiroLor.Blitz.Game {
 				this._counters.Add(0);
 			}
 
-			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.SkillCount; ++skill) {
+			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; ++skill) {
 				float tempValue = (ID > 1 ? DefaultSkill : PlayerSkill);
 				this.skillPoints[(int) skill] = tempValue;
 				this.boostTimers[(int) skill] = 0;
@@ -310,7 +310,7 @@ namespace MiroLor.Blitz.Game {
 		/// down for every player.
 		/// </summary>
 		public override void SyncUpdate() {
-			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.SkillCount; ++skill) {
+			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; ++skill) {
 				float tempValue = (ID == 1 ? PlayerSkill : DefaultSkill);
 				this.skillPoints[(int)skill] = tempValue * 1;
 				if(boostTimers[(int)skill] > 0) {

@@ -35,7 +35,7 @@ namespace MiroLor.Blitz.Game
 
         /// <summary>
         /// Indexed by Model_Player.Skills, so the grid's children must follow the enum order from
-        /// ArmyArmor up to Max.
+        /// ArmyArmor up to Count.
         /// </summary>
         private Item_Boost[] _boosts;
 
@@ -46,9 +46,9 @@ namespace MiroLor.Blitz.Game
             // Инициализация аэлементов
             view.Init();
             _boosts = view.gridBoosts.GetComponentsInChildren<Item_Boost>();
-            // The loop assumes the grid holds at least one Item_Boost per skill below Max; with
+            // The loop assumes the grid holds at least one Item_Boost per skill below Count; with
             // fewer, the index goes out of range.
-            for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Max; skill++)
+            for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; skill++)
             {
                 _boosts[(int)skill].Init();
                 _boosts[(int)skill].clickButtonUse.Listener += OnClickButtonUse;
@@ -104,7 +104,7 @@ namespace MiroLor.Blitz.Game
         /// </summary>
         public void UpdateBoostsShop(Model_Hero info)
         {
-            for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Max; skill++)
+            for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; skill++)
             {
                 _boosts[(int)skill].gameObject.SetActive(info.IsBoost(skill));
             }

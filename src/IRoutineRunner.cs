@@ -1,0 +1,10 @@
+using System.Collections;
+using UnityEngine;
+
+namespace MiroLor.Blitz
+{
+    public interface IRoutineRunner
+    {
+        Coroutine StartCoroutine(IEnumerator routine);
+    }
+}

@@ -1,0 +1,7 @@
+namespace MiroLor.Blitz
+{
+    public class Model_Game
+    {
+        public Model_Player currentPlayer = new Model_Player();
+    }
+}
