@@ -251,7 +251,7 @@ namespace MiroLor.Blitz.Host
             text.Append(' ', depth * 2).Append(go.name);
 
             UILabel label = go.GetComponent<UILabel>();
-            if (label) text.Append(" \"").Append(label.text).Append('"');
+            if (label) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
 
             UISprite sprite = go.GetComponent<UISprite>();
             if (sprite && !string.IsNullOrEmpty(sprite.spriteName)) text.Append(" sprite=").Append(sprite.spriteName);

@@ -57,11 +57,14 @@ namespace MiroLor.Blitz.Host
         }
 
         /// <summary>
-        /// A stopped tween: it plays only when the game asks.
+        /// A stopped tween that keeps the object where it stands: it plays only when the game asks.
         /// </summary>
         public static TweenPosition Tween(GameObject go)
         {
-            return go.AddComponent<TweenPosition>();
+            TweenPosition tween = go.AddComponent<TweenPosition>();
+            tween.from = go.transform.localPosition;
+            tween.to = go.transform.localPosition;
+            return tween;
         }
 
         public static UIPanel Panel(GameObject parent, string name)

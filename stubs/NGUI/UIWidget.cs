@@ -1,0 +1,76 @@
+// Stand-in for the UI toolkit's widgets (toolkit not shipped): UIRect, UIWidget, UILabel, UISprite, UIPanel hold their state; nothing is drawn.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+	}
+
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint { relative = 1f };
+
+	public abstract float alpha { get; set; }
+}
+
+public class UIWidget : UIRect
+{
+	public Color color = Color.white;
+	public int width = 100;
+	public int height = 100;
+	public int depth;
+
+	public override float alpha
+	{
+		get { return color.a; }
+		set { color.a = value; }
+	}
+
+	public virtual void MakePixelPerfect()
+	{
+	}
+}
+
+public class UILabel : UIWidget
+{
+	private string mText = "";
+
+	public string text
+	{
+		get { return mText; }
+		set { mText = value; }
+	}
+}
+
+public class UISprite : UIWidget
+{
+	public UIAtlas atlas;
+	public string spriteName;
+
+	// Takes the size of its sprite in the atlas.
+	public override void MakePixelPerfect()
+	{
+		if (atlas == null) return;
+		UISpriteData sprite = atlas.GetSprite(spriteName);
+		if (sprite == null) return;
+		width = sprite.width + sprite.paddingLeft + sprite.paddingRight;
+		height = sprite.height + sprite.paddingTop + sprite.paddingBottom;
+	}
+}
+
+public class UIPanel : UIRect
+{
+	private float mAlpha = 1f;
+	public int depth;
+	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
+	public Vector2 clipOffset;
+
+	public override float alpha
+	{
+		get { return mAlpha; }
+		set { mAlpha = Mathf.Clamp01(value); }
+	}
+}
