@@ -27,6 +27,7 @@ namespace MiroLor.Blitz.Menu {
 			mediationBinder.Bind<ViewLayout_Awards>()			.To<MediatorLayout_Awards>();
 			mediationBinder.Bind<ViewLayout_Missions>()			.To<MediatorLayout_Missions>();
 			mediationBinder.Bind<ViewLayout_Products>()			.To<MediatorLayout_Products>();
+			mediationBinder.Bind<ViewLayout_Slots>()			.To<MediatorLayout_Slots>();
 			
 			mediationBinder.Bind<ViewLayout_DialogBox>()		.To<MediatorLayout_DialogBox>();
 

@@ -1,6 +1,3 @@
-using AssemblyCSharp;
-using AssetBundles;
-using MiroLor.Core;
 using UnityEngine;
 
 namespace MiroLor.Blitz.Menu
@@ -31,6 +28,7 @@ namespace MiroLor.Blitz.Menu
                 foreach (Model_Product item in collection)
                 {
                     Item_Product itemProduct = NGUITools.AddChild(grid.gameObject, itemPrefab).GetComponent<Item_Product>();
+                    itemProduct.Info = item;
                     itemProduct.header = item.stringHeader;
                     itemProduct.iconName = item.spriteName;
                 }

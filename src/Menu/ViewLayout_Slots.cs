@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AssemblyCSharp;
 using UnityEngine;
 
 namespace MiroLor.Blitz.Menu
