@@ -262,6 +262,16 @@ namespace MiroLor.Blitz.Host
             UIButton button = go.GetComponent<UIButton>();
             if (button) text.Append(button.isEnabled ? " enabled" : " disabled");
 
+            // A player sees where each building stands, whose colour it wears and its selection.
+            Item_Building item = go.GetComponent<Item_Building>();
+            if (item && item.building != null)
+            {
+                text.Append(" at ").Append(item.building.position.x.ToString("0", CultureInfo.InvariantCulture))
+                    .Append(' ').Append(item.building.position.y.ToString("0", CultureInfo.InvariantCulture))
+                    .Append(' ').Append(LevelVO_Player.ColorNames[item.building.playerID])
+                    .Append(item.building.Selected ? " selected" : string.Empty);
+            }
+
             MeshFilter filter = go.GetComponent<MeshFilter>();
             if (filter && filter.mesh != null) text.Append(" vertices=").Append(filter.mesh.vertexCount);
 
