@@ -95,8 +95,6 @@ public class JSONObject
 
 	public float f { get { return n; } }
 
-	public int Count { get { return list == null ? 0 : list.Count; } }
-
 	/// <summary>The field named <paramref name="key"/>, or null when absent.</summary>
 	public JSONObject this[string key]
 	{
@@ -111,11 +109,6 @@ public class JSONObject
 	public JSONObject this[int index]
 	{
 		get { return list != null && index >= 0 && index < list.Count ? list[index] : null; }
-	}
-
-	public bool HasField(string name)
-	{
-		return keys != null && keys.Contains(name);
 	}
 
 	public static implicit operator bool(JSONObject o)

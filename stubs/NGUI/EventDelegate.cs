@@ -55,9 +55,4 @@ public class EventDelegate
 		list.Clear();
 		list.Add(del);
 	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate del)
-	{
-		list.Add(del);
-	}
 }

@@ -7,11 +7,6 @@ public static class NGUITools
 {
 	private static AudioSource mSound;
 
-	public static GameObject AddChild(GameObject parent)
-	{
-		return Attach(parent, new GameObject());
-	}
-
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
 		return Attach(parent, (GameObject)Object.Instantiate(prefab));

@@ -9,31 +9,6 @@ public class UICenterOnChild : MonoBehaviour
 
 	public GameObject centeredObject { get; private set; }
 
-	// Centres the active child nearest the view's centre (the first one without a scroll view).
-	public void Recenter()
-	{
-		UIScrollView view = FindScrollView();
-		Transform nearest = null;
-		float best = float.MaxValue;
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform child = transform.GetChild(i);
-			if (!child.gameObject.activeSelf) continue;
-			if (view == null || view.panel == null)
-			{
-				nearest = child;
-				break;
-			}
-			float distance = (PanelPoint(view.panel, child) - PanelCentre(view.panel)).sqrMagnitude;
-			if (distance < best)
-			{
-				best = distance;
-				nearest = child;
-			}
-		}
-		if (nearest != null) CenterOn(nearest);
-	}
-
 	public void CenterOn(Transform target)
 	{
 		UIScrollView view = FindScrollView();

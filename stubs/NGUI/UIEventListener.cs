@@ -30,10 +30,7 @@ public class UIEventListener : MonoBehaviour
 	private void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 	private void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
 	private void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-	private void OnDragOver() { if (onDragOver != null) onDragOver(gameObject); }
-	private void OnDragOut() { if (onDragOut != null) onDragOut(gameObject); }
 	private void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
-	private void OnKey(KeyCode key) { if (onKey != null) onKey(gameObject, key); }
 }
 
 public class UICamera : MonoBehaviour
@@ -41,7 +38,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 	}
 
 	// -1 left button, -2 right button.

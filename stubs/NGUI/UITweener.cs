@@ -7,7 +7,6 @@ namespace AnimationOrTween
 	public enum Direction
 	{
 		Reverse = -1,
-		Toggle = 0,
 		Forward = 1,
 	}
 }
@@ -24,12 +23,6 @@ public abstract class UITweener : MonoBehaviour
 	private AnimationOrTween.Direction mDirection = AnimationOrTween.Direction.Forward;
 
 	public AnimationOrTween.Direction direction { get { return mDirection; } }
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
 
 	public void PlayForward()
 	{
@@ -54,20 +47,9 @@ public abstract class UITweener : MonoBehaviour
 		Play(mFactor == 0f || mDirection == AnimationOrTween.Direction.Reverse);
 	}
 
-	public void ResetToBeginning()
-	{
-		mFactor = mDirection == AnimationOrTween.Direction.Reverse ? 1f : 0f;
-		OnUpdate(mFactor, false);
-	}
-
 	public void SetOnFinished(EventDelegate del)
 	{
 		EventDelegate.Set(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		EventDelegate.Add(onFinished, del);
 	}
 
 	// The tween stops before onFinished runs, so a handler may play it again.

@@ -5,9 +5,7 @@ public abstract class UIRect : MonoBehaviour
 {
 	public class AnchorPoint
 	{
-		public Transform target;
 		public float relative;
-		public int absolute;
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
@@ -64,7 +62,6 @@ public class UISprite : UIWidget
 public class UIPanel : UIRect
 {
 	private float mAlpha = 1f;
-	public int depth;
 	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
 	public Vector2 clipOffset;
 

@@ -31,10 +31,6 @@ public class Implements : Attribute
 	public Type type;
 	public InjectionBindingScope scope;
 
-	public Implements(Type type) : this(type, InjectionBindingScope.SINGLE_CONTEXT)
-	{
-	}
-
 	public Implements(Type type, InjectionBindingScope scope)
 	{
 		this.type = type;

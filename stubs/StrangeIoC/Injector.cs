@@ -7,7 +7,6 @@ namespace strange.extensions.injector.api
 {
 	public enum InjectionBindingScope
 	{
-		SINGLE_CONTEXT,
 		CROSS_CONTEXT,
 	}
 
@@ -16,7 +15,6 @@ namespace strange.extensions.injector.api
 		IInjectionBinding To<T>();
 		IInjectionBinding ToValue(object value);
 		IInjectionBinding ToSingleton();
-		IInjectionBinding CrossContext();
 		IInjectionBinding ToName(object name);
 	}
 
@@ -26,7 +24,6 @@ namespace strange.extensions.injector.api
 		IInjectionBinding GetBinding<T>();
 		void Unbind<T>();
 		T GetInstance<T>();
-		object GetInstance(Type type);
 		object Inject(object target);
 	}
 }

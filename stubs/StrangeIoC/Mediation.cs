@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using strange.extensions.context.api;
 using strange.extensions.context.impl;
 
 namespace strange.extensions.mediation.impl
@@ -44,9 +43,6 @@ namespace strange.extensions.mediation.impl
 
 	public class Mediator : MonoBehaviour
 	{
-		[Inject(ContextKeys.CONTEXT_VIEW)]
-		public GameObject contextView { get; set; }
-
 		public virtual void OnRegister()
 		{
 		}

@@ -43,11 +43,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.done = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true;
@@ -61,7 +56,6 @@ namespace UnityEngine
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
-		internal float waitUntil;
 		internal int frame;
 		internal bool done;
 
@@ -77,7 +71,6 @@ namespace UnityEngine
 			{
 				if (waitFor is AsyncOperation op) return op.isDone;
 				if (waitFor is Coroutine c) return c.done;
-				if (waitFor is WaitForSeconds) return Time.time >= waitUntil;
 				return true;
 			}
 		}
@@ -102,7 +95,6 @@ namespace UnityEngine
 					continue;
 				}
 				waitFor = current;
-				if (current is WaitForSeconds w) waitUntil = Time.time + w.seconds;
 				return;
 			}
 			done = true;
@@ -113,11 +105,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 }

@@ -285,8 +285,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float realtimeSinceStartup { get { return time; } }
 	}
 
 	public static class Input
@@ -297,7 +295,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static bool isPlaying { get { return true; } }
-		public static string loadedLevelName { get { return Engine.currentScene; } }
 
 		// From the process culture: LANG=ru_RU.UTF-8 gives Russian.
 		public static SystemLanguage systemLanguage
@@ -332,11 +329,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine(Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine(Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 	}

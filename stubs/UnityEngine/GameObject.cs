@@ -13,9 +13,6 @@ namespace UnityEngine
 		public bool activeSelf { get; internal set; } = true;
 		public int layer { get; set; }
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, false)
 		{
@@ -72,19 +69,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components) if (c is T t) list.Add(t);
-			return list.ToArray();
-		}
-
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -116,18 +100,7 @@ namespace UnityEngine
 			foreach (Transform child in _transform.children) child.gameObject.Collect(list, includeInactive);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t.parentField)
-			{
-				T found = t.gameObject.GetComponent<T>();
-				if (found != null) return found;
-			}
-			return default(T);
-		}
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		// Calls the named method on every component of this object; an inactive object gets no message.
@@ -197,17 +170,9 @@ namespace UnityEngine
 		public Transform transform { get { return gameObjectField.transform; } }
 
 		public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObjectField.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { gameObjectField.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObjectField.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectField.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectField.SendMessage(methodName, value, options); }
 	}
 }

@@ -1,12 +1,10 @@
 // Stand-in for UnityEngine's audio, particles, meshes, animator, camera and GUI (engine not rebuilt): they keep what the code sets and draw or sound nothing.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public static class AudioListener
@@ -23,7 +21,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
-		public void Play(ulong delay) { isPlaying = true; }
 		public void PlayDelayed(float delay) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 
@@ -36,8 +33,6 @@ namespace UnityEngine
 	{
 		public float emissionRate = 10f;
 		public float startSpeed = 5f;
-		public float startLifetime = 5f;
-		public float duration = 5f;
 		public bool isPlaying { get; private set; }
 		public int particleCount { get; private set; }
 
@@ -129,7 +124,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		internal static Camera fallback;
-		public int pixelWidth = 1024;
 		public int pixelHeight = 768;
 
 		public static Camera main
@@ -157,7 +151,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; internal set; } = "";
 	}

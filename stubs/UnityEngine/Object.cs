@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		// Destroy waits for the end of the current frame; with no frame running it is carried out at once.
 		public static void Destroy(Object obj)
@@ -44,8 +43,6 @@ namespace UnityEngine
 			}
 			else Engine.DestroyNow(obj);
 		}
-
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 

@@ -6,7 +6,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
-		string userName { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
@@ -31,7 +30,6 @@ namespace UnityEngine
 		class LocalUser : ILocalUser
 		{
 			public bool authenticated { get { return false; } }
-			public string userName { get { return ""; } }
 			public void Authenticate(Action<bool> callback) { callback(false); }
 		}
 

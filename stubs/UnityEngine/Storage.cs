@@ -56,16 +56,10 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { object v; return values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 	}
@@ -81,8 +75,6 @@ namespace UnityEngine
 			if (typeof(T).IsAssignableFrom(typeof(TextAsset))) return LoadText(path) as T;
 			return null;
 		}
-
-		public static Object Load(string path) { return Load<Object>(path); }
 
 		// The file whose name without extension matches the path's last part, any extension.
 		static TextAsset LoadText(string path)

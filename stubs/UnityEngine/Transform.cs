@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Transform (engine not rebuilt): parent/children, local and world position, rotation, scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentField;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -19,7 +18,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
@@ -44,7 +42,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -60,8 +57,6 @@ namespace UnityEngine
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -97,12 +92,6 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children) SetAsset(child.gameObject, asset);
 		}
 
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentField) if (t == p) return true;
-			return false;
-		}
-
 		// A direct child by name; a path "A/B" walks down child by child.
 		public Transform Find(string name)
 		{
@@ -117,12 +106,5 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray()) child.SetParent(null, true);
-		}
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
