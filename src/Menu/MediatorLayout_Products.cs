@@ -27,8 +27,11 @@ namespace MiroLor.Blitz.Menu
 			base.OnRegister();
 
 			// Products.json lists the product names.
-			var collection = new System.Collections.Generic.Dictionary<string, Model_Product>();
-			foreach (JSONObject jo in new JSONObject(Resources.Load<TextAsset>("Products").text).list) collection[jo.str] = new Model_Product(jo.str);
+			System.Collections.Generic.Dictionary<string, Model_Product> collection = new System.Collections.Generic.Dictionary<string, Model_Product>();
+			foreach (JSONObject jo in new JSONObject(Resources.Load<TextAsset>("Products").text).list)
+			{
+				collection[jo.str] = new Model_Product(jo.str);
+			}
 			view.Init(collection.Values);
 
 			switchLayout.Listener += SwitchLayout;
