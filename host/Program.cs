@@ -188,10 +188,11 @@ namespace MiroLor.Blitz.Host
                     Touch(touch, points[0]);
                     input.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
                     input.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
-                    for (int i = 1; i < count; i++)
+                    // As NGUI does, the first OnDrag comes still at the press point.
+                    for (int i = 0; i < count; i++)
                     {
                         Touch(touch, points[i]);
-                        input.SendMessage("OnDrag", points[i] - points[i - 1], SendMessageOptions.DontRequireReceiver);
+                        input.SendMessage("OnDrag", i > 0 ? points[i] - points[i - 1] : Vector2.zero, SendMessageOptions.DontRequireReceiver);
                     }
                     input.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
                     input.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -254,7 +255,7 @@ namespace MiroLor.Blitz.Host
             if (label) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
 
             UISprite sprite = go.GetComponent<UISprite>();
-            if (sprite && !string.IsNullOrEmpty(sprite.spriteName)) text.Append(" sprite=").Append(sprite.spriteName);
+            if (sprite && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) text.Append(" sprite=").Append(sprite.spriteName);
 
             UIProgressBar bar = go.GetComponent<UIProgressBar>();
             if (bar) text.Append(" value=").Append(bar.value.ToString("0.00", CultureInfo.InvariantCulture));

@@ -66,6 +66,7 @@ namespace MiroLor.Blitz
 
 			// The Accept button is hidden here and shown by ShowYesNo. Which handler each
 			// remaining button reaches is decided by the scene's wiring, not by this method.
+			NGUITools.SetActive(buttonClose, true);
 			NGUITools.SetActive(buttonAccept, false);
 
 			NGUITools.SetActive(buttonBuyForCoins, false);
@@ -83,6 +84,7 @@ namespace MiroLor.Blitz
 
 			SetText(text);
 
+			NGUITools.SetActive(buttonClose, true);
 			NGUITools.SetActive(buttonAccept, true);
 
 			NGUITools.SetActive(buttonBuyForCoins, false);

@@ -189,6 +189,40 @@ namespace MiroLor.Blitz.Tests
         }
 
         [Fact]
+        public void ReserveCountsEveryWaitingArmyAndAHitSpillsIntoItOnce()
+        {
+            Model_Level level = Load(3, false);
+            LevelVO_Building home = At(level, 1);
+            LevelVO_Building target = At(level, 0);
+            home.level = 3;
+            home.currentPopulation = 30f;
+
+            // Two orders at once: 15 and 8 units, one of each already on the road.
+            Assert.True(level.Attack(home, target));
+            Assert.True(level.Attack(home, target));
+            Assert.Equal(21f, home.reservePopulation);
+
+            // A hit first empties the population, the rest comes off the reserve; at 0 or below
+            // the building is taken with the overshoot as its population and no reserve.
+            LevelVO_Unit unit = level.listOfUnits[0];
+            float hit = unit.army.power / target.curBuildingArmor;
+            target.currentPopulation = hit / 2f;
+            target.reservePopulation = hit;
+            target.Defence(unit);
+            Assert.Equal(0f, target.currentPopulation);
+            Assert.Equal(hit / 2f, target.reservePopulation);
+            Assert.Equal(0, target.playerID);
+            target.Defence(unit);
+            Assert.Equal(1, target.playerID);
+            Assert.Equal(hit / 2f, target.currentPopulation);
+            Assert.Equal(0f, target.reservePopulation);
+
+            // The squads leave and the home's reserve comes back to 0.
+            Run(level, 5f);
+            Assert.Equal(0f, home.reservePopulation);
+        }
+
+        [Fact]
         public void RouteAvoidsCasualtiesThenTakesTheShortestAndNeverCrossesAnotherPlayersBuilding()
         {
             // Valley: from the human's fort (node 1) to the east fort (node 7) the short road passes

@@ -134,7 +134,7 @@ namespace MiroLor.Blitz.Tests
 			Assert.False(own.Selected);
 
 			// Dragging over the own building selects it; releasing on the outpost sends its army.
-			TestHost.Run(string.Format(CultureInfo.InvariantCulture, "map drag {0} {1} {0} {1} {2} {3}", own.position.x, own.position.y, outpost.position.x, outpost.position.y));
+			TestHost.Run(string.Format(CultureInfo.InvariantCulture, "map drag {0} {1} {2} {3}", own.position.x, own.position.y, outpost.position.x, outpost.position.y));
 			Assert.Contains(level.listOfArmies, a => a.home == own && a.target == outpost);
 			Assert.Empty(level.listOfSelectedBuildings);
 
@@ -381,6 +381,13 @@ namespace MiroLor.Blitz.Tests
 			Assert.Equal(GameObject.Find("Game/LevelUI/Main/Root/Building_" + own.ID).transform.position, select.transform.position);
 			int emitted = select.particleCount;
 			Assert.True(emitted > 0);
+
+			// The reach effect stands on the selected building, sized to its radius.
+			ParticleSystem radius = TestHost.Find<ParticleSystem>("Game/LevelUI/Main/FX_BuildingRadius");
+			Assert.Equal(select.transform.position, radius.transform.position);
+			Assert.Equal(Vector3.one * own.CurrentRadiusEffect, radius.transform.localScale);
+			Assert.True(radius.particleCount > 0);
+
 			Map("click", own);
 			TestHost.Run("frames 30");
 			Assert.Equal(emitted, select.particleCount);

@@ -209,10 +209,16 @@ namespace MiroLor.Blitz.Tests
             Assert.False(box.buttonClose.activeSelf);
             Assert.Equal("3", box.buttonBuyForStars.transform.Find("Label - Price").GetComponent<UILabel>().text);
             buttons.transform.Find("Button Buy Cancel").SendMessage("OnClick");
+
+            // After a buy dialog, the yes/no and OK dialogs have their answering button again.
+            box.ShowYesNo(handler.gameObject, "OnYes", "OnNo", "Label_Mission");
+            Assert.True(box.buttonClose.activeSelf);
             box.ShowBuyDialog(200, 3, "Buy", handler.gameObject, "OnCoins", "OnStars");
             box.buttonBuyForCoins.SendMessage("OnClick");
+            box.ShowOk(handler.gameObject, "OnOk", "Label_Mission");
+            box.buttonClose.SendMessage("OnClick");
 
-            Assert.Equal(new[] { "OnYes", "OnOk", "OnCoins" }, handler.chosen);
+            Assert.Equal(new[] { "OnYes", "OnOk", "OnCoins", "OnOk" }, handler.chosen);
         }
 
         [Fact]

@@ -379,6 +379,16 @@ namespace MiroLor.Blitz.Tests
 			}
 			Assert.True(lastMove[0] < lastMove[1] && lastMove[1] < lastMove[2] && lastMove[2] < 300);
 			Assert.Contains("Slots: end game with", log.ToString());
+
+			// Three coins, cash or stars pay their prize; a boost pays nothing.
+			Player().cashCoins.value = 0;
+			Player().cashStars.value = 0;
+			foreach (string symbol in new[] { "SFBZUI_Icon_Coin_Gold", "SFBZUI_Icon_Cash_Green", "SFBZUI_Icon_Star_Gold", "SFBZUI_Boost_PowerUp" })
+			{
+				view.stopGame.Dispatch(new ViewLayout_Slots.SlotType(1, symbol));
+			}
+			Assert.Equal(view.coinsPrize + view.coinsPackPrize, Player().cashCoins.value);
+			Assert.Equal(view.starPrize, Player().cashStars.value);
 		}
 
 		[Fact]

@@ -89,6 +89,15 @@ namespace MiroLor.Blitz.Game
 				fxBuildingSelect.transform.position = transform.position;
 				fxBuildingSelect.Emit(1);
 			}
+
+			// The reach effect is shared as well: it stands on the selected building, sized to
+			// the radius in which the building hits passing units.
+			if (building.Selected && fxBuildingRadius)
+			{
+				fxBuildingRadius.transform.position = transform.position;
+				fxBuildingRadius.transform.localScale = Vector3.one * building.CurrentRadiusEffect;
+				fxBuildingRadius.Emit(1);
+			}
 		}
 
 		private void OnDestroy()

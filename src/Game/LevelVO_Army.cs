@@ -91,7 +91,7 @@ namespace MiroLor.Blitz.Game
             // SyncUpdate decays it by 1 per second.
             target.stupFactor[playerID] += reserved;
 
-            home.reservePopulation = reserved;
+            home.reservePopulation += reserved;
 
             factorSpawn = home.curArmySpeed;
             timerSpawn = timeSpawn;

@@ -562,6 +562,7 @@ namespace MiroLor.Blitz.Game
                 if (currentPopulation < 0f)
                 {
                     reservePopulation += currentPopulation;
+                    currentPopulation = 0f;
                 }
 
                 unit.army.home.hateFactor[playerID] += unit.army.power / curBuildingArmor;
@@ -587,6 +588,7 @@ namespace MiroLor.Blitz.Game
                     level = 1;
                     playerID = unit.army.playerID;
                     currentPopulation = -(currentPopulation + reservePopulation);
+                    reservePopulation = 0f;
 
                     for (int i = 0; i < _level.players.Count; i++)
                         hateFactor[i] = 0f;

@@ -65,6 +65,22 @@ namespace MiroLor.Blitz.Menu
 		private void OnStopGame(ViewLayout_Slots.SlotType type)
 		{
 			Debug.Log("Slots: end game with <" + type + ">");
+
+			// Three coins, three cash or three stars pay their prize; the other symbols pay nothing.
+			switch (type.spriteName)
+			{
+				case "SFBZUI_Icon_Coin_Gold":
+					modelGame.currentPlayer.cashCoins.value += view.coinsPrize;
+					break;
+
+				case "SFBZUI_Icon_Cash_Green":
+					modelGame.currentPlayer.cashCoins.value += view.coinsPackPrize;
+					break;
+
+				case "SFBZUI_Icon_Star_Gold":
+					modelGame.currentPlayer.cashStars.value += view.starPrize;
+					break;
+			}
 		}
 
 		private void SwitchLayout(Enum_Layout layout)

@@ -11,7 +11,7 @@ public class UIProgressBar : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public OnDragFinished onDragFinished;
 
-	private float mValue;
+	[SerializeField] private float mValue;
 
 	public float value
 	{

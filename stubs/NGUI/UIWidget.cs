@@ -34,7 +34,7 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-	private string mText = "";
+	[SerializeField] private string mText = "";
 
 	public string text
 	{
@@ -61,7 +61,7 @@ public class UISprite : UIWidget
 
 public class UIPanel : UIRect
 {
-	private float mAlpha = 1f;
+	[SerializeField] private float mAlpha = 1f;
 	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
 	public Vector2 clipOffset;
 
