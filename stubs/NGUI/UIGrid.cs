@@ -1,33 +1,19 @@
-// Stand-in for the UI toolkit's UIGrid (toolkit not shipped): Reposition lays the children out in cells, in child order.
+// Stand-in for the UI toolkit's UIGrid (toolkit not shipped): Reposition lays the active children out in cells, in child order.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-	}
+	const float cellWidth = 200f;
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine;
-	public bool hideInactive = true;
-
-	// Lines grow right and down from the grid's origin; maxPerLine 0 keeps everything on one line.
+	// One line growing right from the grid's origin.
 	public void Reposition()
 	{
 		int index = 0;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform child = transform.GetChild(i);
-			if (hideInactive && !child.gameObject.activeSelf) continue;
-			int along = maxPerLine > 0 ? index % maxPerLine : index;
-			int across = maxPerLine > 0 ? index / maxPerLine : 0;
-			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(along * cellWidth, -across * cellHeight, z)
-				: new Vector3(across * cellWidth, -along * cellHeight, z);
+			if (!child.gameObject.activeSelf) continue;
+			child.localPosition = new Vector3(index * cellWidth, 0f, child.localPosition.z);
 			index++;
 		}
 	}

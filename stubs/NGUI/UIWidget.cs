@@ -17,8 +17,6 @@ public abstract class UIRect : MonoBehaviour
 public class UIWidget : UIRect
 {
 	public Color color = Color.white;
-	public int width = 100;
-	public int height = 100;
 	public int depth;
 
 	public override float alpha
@@ -27,7 +25,8 @@ public class UIWidget : UIRect
 		set { color.a = value; }
 	}
 
-	public virtual void MakePixelPerfect()
+	// Nothing is drawn, so there is no size to take.
+	public void MakePixelPerfect()
 	{
 	}
 }
@@ -45,18 +44,7 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-	public UIAtlas atlas;
 	public string spriteName;
-
-	// Takes the size of its sprite in the atlas.
-	public override void MakePixelPerfect()
-	{
-		if (atlas == null) return;
-		UISpriteData sprite = atlas.GetSprite(spriteName);
-		if (sprite == null) return;
-		width = sprite.width + sprite.paddingLeft + sprite.paddingRight;
-		height = sprite.height + sprite.paddingTop + sprite.paddingBottom;
-	}
 }
 
 public class UIPanel : UIRect

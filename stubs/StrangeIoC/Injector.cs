@@ -47,7 +47,6 @@ namespace strange.extensions.injector.impl
 		internal Type concrete;
 		internal object value;
 		internal bool singleton;
-		internal bool crossContext;
 
 		internal InjectionBinding(InjectionBinder binder, Type key)
 		{
@@ -74,10 +73,9 @@ namespace strange.extensions.injector.impl
 			return this;
 		}
 
-		// Only one context lives at a time here, so the scope is only recorded.
+		// Only one context lives at a time here, so the scope changes nothing.
 		public IInjectionBinding CrossContext()
 		{
-			crossContext = true;
 			return this;
 		}
 

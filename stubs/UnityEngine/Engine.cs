@@ -89,7 +89,7 @@ namespace UnityEngine
 				pendingLevel = null;
 				pendingOperation = null;
 				LoadScene(level);
-				if (op != null) { op.progress = 1f; op.isDone = true; }
+				if (op != null) op.isDone = true;
 			}
 			downKeys.Clear();
 		}

@@ -11,7 +11,6 @@ namespace UnityEngine
 		Transform _transform;
 
 		public bool activeSelf { get; internal set; } = true;
-		public int layer { get; set; }
 		public Transform transform { get { return _transform; } }
 
 		public GameObject(string name) : this(name, false)

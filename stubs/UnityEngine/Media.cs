@@ -48,7 +48,6 @@ namespace UnityEngine
 		Color32[] _colors32 = new Color32[0];
 		int[] _triangles = new int[0];
 
-		public bool isDynamic { get; private set; }
 		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])value.Clone(); } }
 		public Color32[] colors32 { get { return (Color32[])_colors32.Clone(); } set { _colors32 = (Color32[])value.Clone(); } }
@@ -63,7 +62,8 @@ namespace UnityEngine
 			_triangles = new int[0];
 		}
 
-		public void MarkDynamic() { isDynamic = true; }
+		// Nothing is drawn, so a dynamic mesh is no different.
+		public void MarkDynamic() { }
 
 		// Bounds are not kept: nothing is drawn.
 		public void RecalculateBounds() { }
@@ -71,8 +71,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-		public Mesh sharedMesh;
+		public Mesh mesh { get; set; }
 	}
 
 	public struct AnimatorStateInfo

@@ -74,7 +74,6 @@ namespace UnityEngine
 		{
 			GameObject clone = new GameObject(source.m_Name, true);
 			clone.activeSelf = source.activeSelf;
-			clone.layer = source.layer;
 			map[source] = clone;
 			Transform st = source.transform, ct = clone.transform;
 			ct.localPosition = st.localPosition;
