@@ -66,10 +66,6 @@ namespace MiroLor.Blitz.Game
         // For each army on the road: whether it marched against another player's building.
         Dictionary<LevelVO_Army, bool> attacks = new Dictionary<LevelVO_Army, bool>();
 
-        public Model_Level()
-        {
-        }
-
         public LevelVO_Player humanPlayer { get { return players[humanID]; } }
 
         public bool IsHuman(int playerID)
@@ -827,7 +823,7 @@ namespace MiroLor.Blitz.Game
         /// The building nearest to the point among those whose node's size (a half extent each
         /// way) holds it; null when none does.
         /// </summary>
-        public LevelVO_Building FindNearestBuilding(Vector2 point)
+        public LevelVO_Building FindNearestBuilding(Vector3 point)
         {
             LevelVO_Building result = null;
             float best = float.MaxValue;
@@ -836,7 +832,7 @@ namespace MiroLor.Blitz.Game
             {
                 LevelVO_Building building = listOfBuildings[i];
                 Vector2 size = listOfNodes[building.nodeID].size;
-                Vector2 delta = point - building.position;
+                Vector2 delta = (Vector2)point - building.position;
 
                 if (Mathf.Abs(delta.x) > size.x || Mathf.Abs(delta.y) > size.y)
                     continue;
@@ -849,11 +845,6 @@ namespace MiroLor.Blitz.Game
             }
 
             return result;
-        }
-
-        public LevelVO_Building FindNearestBuilding(Vector3 point)
-        {
-            return FindNearestBuilding(new Vector2(point.x, point.y));
         }
 
         #endregion
