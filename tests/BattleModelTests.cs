@@ -74,62 +74,6 @@ namespace MiroLor.Blitz.Tests
         }
 
         [Fact]
-        public void BattleLeftToRunMovesArmiesGrowsAndUpgradesBuildingsAndEnds()
-        {
-            Model_Level level = Load(1, true);
-            LevelVO_Building human = At(level, 1);
-            int passed = 0, failed = 0, maxArmies = 0;
-            bool moved = false, framesChange = false;
-            float maxPopulation = human.currentPopulation;
-            LevelVO_Unit watched = null;
-            Vector2 watchedAt = Vector2.zero;
-            UISpriteData watchedFrame = null;
-
-            level.levelPassed.Listener += () => passed++;
-            level.levelFailed.Listener += () => failed++;
-
-            Assert.Equal("0:00", level.stringLevelTime);
-            Assert.Equal(level.listOfBuildings.Count + level.listOfDecors.Count, level.listOfSortedObjects.Length);
-
-            // The human gives no orders: the enemy grows, takes the grey buildings, then the human's.
-            for (int frame = 0; frame < 9000 && passed + failed == 0; frame++)
-            {
-                Engine.Step(0.1f);
-                level.Update();
-
-                maxArmies = Mathf.Max(maxArmies, level.listOfArmies.Count);
-                if (human.playerID == 1) maxPopulation = Mathf.Max(maxPopulation, human.currentPopulation);
-
-                if (watched != null && level.listOfUnits.Contains(watched))
-                {
-                    moved |= watched.position != watchedAt;
-                    framesChange |= watched.sprite != watchedFrame;
-                }
-                watched = level.listOfUnits.Count > 0 ? level.listOfUnits[0] : null;
-                if (watched != null)
-                {
-                    watchedAt = watched.position;
-                    watchedFrame = watched.sprite;
-                    Assert.Contains(watched, level.listOfSortedObjects);
-                }
-            }
-
-            Assert.True(maxArmies > 0 && moved && framesChange);
-            Assert.True(maxPopulation > 10f);
-            Assert.True(level.humanPlayer.GetCounter(LevelVO_Player.Counters.DoneUpgrades_All) > 0);
-            Assert.True(level.Player(2).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All) > 0);
-            Assert.Equal(0, passed);
-            Assert.Equal(1, failed);
-            Assert.Matches("^[0-9]+:[0-5][0-9]$", level.stringLevelTime);
-
-            // Once over, the battle stands still.
-            string time = level.stringLevelTime;
-            Run(level, 5f);
-            Assert.Equal(time, level.stringLevelTime);
-            Assert.Equal(1, failed);
-        }
-
-        [Fact]
         public void BuildingGrowsToItsCapThenUpgradesByCharge()
         {
             Model_Level level = Load(3, false);

@@ -103,15 +103,21 @@ namespace MiroLor.Blitz.Tests
 			Model_Level level = Fight();
 			float population = level.listOfBuildings.Sum(b => b.currentPopulation);
 			int units = 0;
+			bool moved = false;
+			LevelVO_Unit watched = null;
+			Vector2 watchedAt = Vector2.zero;
 			for (int n = 0; n < 90; n++)
 			{
 				TestHost.Run("frames 30");
 				units = Mathf.Max(units, level.listOfUnits.Count);
+				moved |= watched != null && level.listOfUnits.Contains(watched) && watched.position != watchedAt;
+				watched = level.listOfUnits.FirstOrDefault();
+				if (watched != null) watchedAt = watched.position;
 			}
 
 			Assert.True(level.listOfBuildings.Sum(b => b.currentPopulation) > population);
 			Assert.True(level.players.Sum(p => p.GetCounter(LevelVO_Player.Counters.DoneUpgrades_All)) > 0);
-			Assert.True(units > 0);
+			Assert.True(units > 0 && moved);
 			Assert.True(level.players.Where(p => p.AI).Sum(p => p.GetCounter(LevelVO_Player.Counters.KilledUnits_All)) > 0);
 			Assert.True(level.players.Where(p => p.AI).Sum(p => p.GetCounter(LevelVO_Player.Counters.CapturedBuildings_All)) > 0);
 			Assert.Equal("1:30", TestHost.Find<UILabel>(Controls + "Timer").text);

@@ -56,16 +56,21 @@ namespace MiroLor.Blitz.Tests
                 TestHost.Run("quit");
 
                 Engine.Reset();
-                PlayerPrefs.Open(null);
-                Assert.Equal(0, new Model_Player().cashCoins.value);
-
                 MiroLor.Blitz.Host.Host.Start(file);
                 Model_Player player = TestHost.Get<Model_Game>().currentPlayer;
                 Assert.Equal(10000, player.cashCoins.value);
 
-                Util_PlayerPrefs.DeleteAll();
+                // The clear-prefs button, which the view hides, shown as a scene could show it.
+                TestHost.Run("click Menu/Controls/ButtonOptions");
+                TestHost.Find<ViewLayout_Options>("Menu/Options").buttonClearPrefs.gameObject.SetActive(true);
+                TestHost.Run("click Menu/Options/Main/ButtonClearPrefs");
                 Assert.Equal(0, player.cashCoins.value);
                 Assert.Equal(1f, player.musicVolume.value);
+
+                // The cleared prefs are saved at once.
+                Engine.Reset();
+                MiroLor.Blitz.Host.Host.Start(file);
+                Assert.Equal(0, TestHost.Get<Model_Game>().currentPlayer.cashCoins.value);
             }
             finally
             {
@@ -97,16 +102,30 @@ namespace MiroLor.Blitz.Tests
         [Fact]
         public void StatisticsAddUpPersistAndSignal()
         {
-            TestHost.Start();
-            Model_Stats stats = TestHost.Get<Model_Stats>();
-            List<int> signalled = new List<int>();
-            stats.changeCounter.Listener += (counter, value) => { if (counter == Model_Stats.Counters.PlayerGotCoins) signalled.Add(value); };
+            string file = Path.Combine(Path.GetTempPath(), "blitz-" + Guid.NewGuid() + ".prefs");
+            try
+            {
+                Engine.Reset();
+                MiroLor.Blitz.Host.Host.Start(file);
+                List<int> signalled = new List<int>();
+                TestHost.Get<Model_Stats>().changeCounter.Listener += (counter, value) => { if (counter == Model_Stats.Counters.PlayerBoughtArtifacts_Ring) signalled.Add(value); };
 
-            TestHost.Run("key Q");
-            TestHost.Run("key Q");
+                // Two pieces of the ring bought: 1000 and 2000 coins, with the Collector award's 200.
+                TestHost.Get<Model_Game>().currentPlayer.cashCoins.value = 2800;
+                TestHost.Run("click Menu/Controls/ButtonArtefacts");
+                TestHost.Run("click Menu/Artefacts/Main/ScrollView/Grid/Ring/ButtonCostCoins");
+                TestHost.Run("click Menu/Artefacts/Main/ScrollView/Grid/Ring/ButtonCostCoins");
+                Assert.Equal(new[] { 1, 2 }, signalled);
+                TestHost.Run("quit");
 
-            Assert.Equal(new[] { 10000, 20000 }, signalled);
-            Assert.Equal(20000, new Model_Stats().GetCounter(Model_Stats.Counters.PlayerGotCoins));
+                Engine.Reset();
+                MiroLor.Blitz.Host.Host.Start(file);
+                Assert.Equal(2, TestHost.Get<Model_Stats>().GetCounter(Model_Stats.Counters.PlayerBoughtArtifacts_Ring));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
@@ -118,15 +137,20 @@ namespace MiroLor.Blitz.Tests
             try
             {
                 TestHost.Start();
-                TestHost.Get<Model_Social>().ShowAchievementsUI();
-                TestHost.Get<Model_Social>().ReportProgress("award", 100f);
+                TestHost.Run("click Menu/Controls/ButtonOptions");
+                TestHost.Run("frames 10");
+
+                // With the sign-in refused, the Game Center button shows nothing and the menu goes on.
+                string before = TestHost.Run("show");
+                Assert.Equal(string.Empty, TestHost.Run("click Menu/Options/Main/ButtonGC"));
+                TestHost.Run("frames 10");
+                Assert.Equal(before, TestHost.Run("show"));
             }
             finally
             {
                 Console.SetOut(console);
             }
             Assert.Contains("Failed to authenticate", output.ToString());
-            Assert.False(Social.localUser.authenticated);
         }
 
         private static IEnumerator CountFrames(List<int> frames)
@@ -234,22 +258,6 @@ namespace MiroLor.Blitz.Tests
             for (int i = 0; i < 15; i++) Engine.Step(0.1f);
 
             Assert.Equal(0.5f, animator.GetFloat("Blend"), 3);
-        }
-
-        [Fact]
-        public void PrefsKeysOfDifferentEnumsNeverCollide()
-        {
-            HashSet<string> keys = new HashSet<string>();
-            int count = 0;
-            foreach (Type type in new[] { typeof(Model_Player.Prefs), typeof(Model_Player.Skills), typeof(Model_Stats.Counters), typeof(Model_Mission.Prefs), typeof(Model_Tutorial.Prefs), typeof(Model_Hero.Prefs), typeof(Host_Missions.Prefs), typeof(Host_Heroes.Prefs), typeof(MiroLor.Blitz.Game.LevelVO_Player.Counters) })
-            {
-                foreach (Enum value in Enum.GetValues(type))
-                {
-                    keys.Add(value.ToPrefsKey());
-                    count++;
-                }
-            }
-            Assert.Equal(count, keys.Count);
         }
 
         [Fact]

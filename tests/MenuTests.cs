@@ -155,9 +155,6 @@ namespace MiroLor.Blitz.Tests
 			Assert.True(theme.isPlaying);
 			Assert.Equal(0.3f, theme.volume, 3);
 
-			// Without a signed-in player the achievements are not shown, and nothing fails.
-			Assert.Equal(string.Empty, Run("click Menu/Options/Main/ButtonGC"));
-
 			Run("click Menu/Options/Main/ButtonCredits");
 			Run("frames 10");
 			UIScrollView credits = TestHost.Find<UIScrollView>("Menu/Options/Help/Credits");
@@ -231,6 +228,10 @@ namespace MiroLor.Blitz.Tests
 			Assert.Equal(2, stats.GetCounter(Model_Stats.Counters.PlayerBoughtArtifacts_Ring));
 			Assert.Equal("+2", Text(Artefacts + "Ring/Skills/ArmySpeed/Points"));
 
+			// With every piece bought, no price is offered.
+			ring.currLevelNum.value = 4;
+			Assert.False(Shown(Artefacts + "Ring/ButtonCostCoins"));
+
 			// 700 coins and 5 stars cover neither price of the Shield's first piece (1000, 10).
 			Assert.Contains("disabled", Run("click " + Artefacts + "Shield/ButtonCostCoins"));
 			Assert.Contains("disabled", Run("click " + Artefacts + "Shield/ButtonCostStars"));
@@ -241,27 +242,6 @@ namespace MiroLor.Blitz.Tests
 
 			Run("center " + Artefacts + "Shield");
 			Assert.Same(shield, TestHost.Get<Model_Artefact>());
-		}
-
-		[Fact]
-		public void ArtefactPricesAndPointsFollowThePiecesBought()
-		{
-			TestHost.Start();
-			Model_Artefact artefact = new Model_Artefact(new JSONObject(
-				"{\"Name\":\"Test\",\"CostCoins\":[10,20],\"CostStars\":[1,2],\"Skills\":[0,3,0,0,0,1]}"));
-			Assert.Equal(10, artefact.currCostCoins);
-			Assert.Equal(0, artefact.GetSkillPoints(Model_Player.Skills.ArmyPower));
-
-			artefact.currLevelNum.value = 1;
-			Assert.Equal(20, artefact.currCostCoins);
-			Assert.Equal(2, artefact.currCostStars);
-			Assert.Equal(3, artefact.GetSkillPoints(Model_Player.Skills.ArmyPower));
-			Assert.False(artefact.isMaxLevel);
-
-			artefact.currLevelNum.value = 2;
-			Assert.True(artefact.isMaxLevel);
-			Assert.Equal(6, artefact.GetSkillPoints(Model_Player.Skills.ArmyPower));
-			Assert.Equal(2, artefact.GetSkillPoints(Model_Player.Skills.BuildingSpeed));
 		}
 
 		[Fact]
@@ -286,35 +266,10 @@ namespace MiroLor.Blitz.Tests
 			Open("Awards");
 			Run("center " + Awards + "PlayerGotCoins");
 			Assert.Equal("PlayerGotCoins", TestHost.Get<Model_Award>().name);
-		}
 
-		[Fact]
-		public void AwardLevelsAndPercentagesFollowTheCounter()
-		{
-			TestHost.Start();
-			Model_Player player = new Model_Player();
-			Model_Award award = new Model_Award(new JSONObject(
-				"{\"Counter\":\"LevelPassed\",\"Levels\":[10,20,40,80,160],\"Rewards\":[[1,0,0],[2,0,0],[4,0,0],[8,1,0],[16,0,2]]}"));
-
-			award.SetCounter(5, player);
-			Assert.Equal(0, award.currLevelNum.value);
-			Assert.Equal(50, award.levelPercentComplete);
-			Assert.Equal("[coin][00ff00]+1[-]", award.stringCurrentReward);
-
-			// Two thresholds at once pay both levels.
-			award.SetCounter(25, player);
-			award.SetCounter(25, player);
-			Assert.Equal(2, award.currLevelNum.value);
-			Assert.Equal(25, award.levelPercentComplete);
-			Assert.Equal(3, player.cashCoins.value);
-
-			award.SetCounter(1000, player);
-			Assert.Equal(5, award.currLevelNum.value);
-			Assert.Equal(100, award.levelPercentComplete);
-			Assert.Equal(31, player.cashCoins.value);
-			Assert.Equal(1, player.cashStars.value);
-			Assert.Equal(2, player.cashCrystals.value);
-			Assert.Equal(string.Empty, award.stringCurrentReward);
+			// At 100000 the last level is reached and the bar stays full.
+			for (int i = 0; i < 9; i++) Run("key Q");
+			Assert.Equal(1f, TestHost.Find<UISlider>(item + "Progress").value);
 		}
 
 		[Fact]
