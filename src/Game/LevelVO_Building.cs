@@ -763,14 +763,21 @@ namespace MiroLor.Blitz.Game
         {
             base.ReadSave();
 
-            // Each field is built with the current value as its default, used when no save exists;
-            // ClearSave and WriteSave need ReadSave to have run first.
+            // Each field is built with the current value as its default, used when no save exists,
+            // and the saved values are read back; ClearSave and WriteSave need ReadSave to have run first.
             pfCurrentPlayerID = new PrefsFieldInt(ShadowHelper.ToPrefsKey(Prefs.CurrentPlayerID), playerID);
             pfCurrentLevel = new PrefsFieldInt(ShadowHelper.ToPrefsKey(Prefs.CurrentLevel), level);
             pfCurrentPopulation = new PrefsFieldFloat(ShadowHelper.ToPrefsKey(Prefs.CurrentPopulation), currentPopulation);
             pfReservePopulation = new PrefsFieldFloat(ShadowHelper.ToPrefsKey(Prefs.ReservePopulation), reservePopulation);
             pfChargeUpgrade = new PrefsFieldFloat(ShadowHelper.ToPrefsKey(Prefs.ChargeUpgrade), chargeUpgrade);
             pfChargeAction = new PrefsFieldFloat(ShadowHelper.ToPrefsKey(Prefs.ChargeAction), chargeAction);
+            playerID = pfCurrentPlayerID.value;
+            level = pfCurrentLevel.value;
+            currentPopulation = pfCurrentPopulation.value;
+            reservePopulation = pfReservePopulation.value;
+            chargeUpgrade = pfChargeUpgrade.value;
+            chargeAction = pfChargeAction.value;
+            UpdateSpriteset();
         }
         public override void WriteSave()
         {

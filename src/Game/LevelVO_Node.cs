@@ -169,7 +169,7 @@ namespace MiroLor.Blitz.Game
 
                 case FormationSet.RoundOdd:
                     {
-                        val.Add(new Vector2(-.5f * width, -0.5f * height));
+                        val.Add(new Vector2(0f * width, -0.5f * height));
                         val.Add(new Vector2(-.5f * width, 0.5f * height));
                         val.Add(new Vector2(0.5f * width, 0.5f * height));
                         val.Add(new Vector2(-1f * width, -0.5f * height));

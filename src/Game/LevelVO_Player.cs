@@ -418,7 +418,7 @@ namespace MiroLor.Blitz.Game {
 				// Sources are already sorted best first. They are added one at a time until the
 				// damage ratio exceeds 1, which marks the target viable, or until the army cap or
 				// the source list runs out.
-				for(int j = 0; j <= armiesCount && j < listOfSources.Count; ++j) {
+				for(int j = 0; j < armiesCount && j < listOfSources.Count; ++j) {
 					IndexSourceRaiting source = listOfSources[j];
 					targetStructur.sumProjDamage += source.localProjDamage;
 					targetStructur.sumCasualites += source.localCasualties;
@@ -795,7 +795,7 @@ namespace MiroLor.Blitz.Game {
 				sumPopulation = GetSumPopulation(building2, true);
 				for(int j = 0; j < upgrade.Count; ++j) {
 					building = upgrade[j];
-					float needPopulation = building.curCostUpgrade + building.maxPopulation - sumPopulation;
+					float needPopulation = building2.curCostUpgrade + building2.maxPopulation - sumPopulation;
 					float haveSupport = building.ProjectedArmySize;
 					LevelVO_Building.Route route = building.GetRoute(building2, false);
 					if(route == null)
@@ -1013,18 +1013,24 @@ namespace MiroLor.Blitz.Game {
 
 		/// <summary>
 		/// Must run before WriteSave or ClearSave, which use the fields created here. The current
-		/// in-memory values are passed when each field is created.
+		/// in-memory values are passed when each field is created and kept where no save exists;
+		/// saved values are read back into the player.
 		/// </summary>
 		public override void ReadSave() {
 			pfIsDead = new PrefsFieldInt(Prefs.IsDead.ToPrefsKey(), (dead ? 1 : 0));
 			pfIsSleep = new PrefsFieldInt(Prefs.IsSleep.ToPrefsKey(), (sleep ? 1 : 0));
 			pfIsAI = new PrefsFieldInt(Prefs.IsAI.ToPrefsKey(), (AI ? 1 : 0));
 			pfTimeOut = new PrefsFieldFloat(Prefs.TimeOut.ToPrefsKey(), timeOut);
+			dead = pfIsDead.value == 1;
+			sleep = pfIsSleep.value == 1;
+			AI = pfIsAI.value == 1;
+			timeOut = pfTimeOut.value;
 
 			this._pfCounters = new List<PrefsFieldInt>();
 			// One field per counter, in enum order, so the list index matches the Counters value.
 			foreach(Counters counter in System.Enum.GetValues(typeof(Counters))) {
 				this._pfCounters.Add(new PrefsFieldInt(counter.ToPrefsKey(), _counters[(int) counter]));
+				_counters[(int) counter] = _pfCounters[(int) counter].value;
 			}
 		}
 

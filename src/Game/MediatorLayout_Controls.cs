@@ -85,7 +85,8 @@ namespace MiroLor.Blitz.Game
             modelGame.currentPlayer.cashStars.signal.Listener += OnChangeCashStars;
 
             // Блокера
-            UIEventListener.Get(view.tweenBlocker.gameObject).onClick += OnClickBlocker;
+            if (view.tweenBlocker)
+                UIEventListener.Get(view.tweenBlocker.gameObject).onClick += OnClickBlocker;
         }
 
         public override void OnRemove()
@@ -95,7 +96,8 @@ namespace MiroLor.Blitz.Game
             modelApp.applicationPause.Listener -= OnPause;
             switchLayout.Listener -= SwitchLayout;
             modelGame.currentPlayer.cashStars.signal.Listener -= OnChangeCashStars;
-            UIEventListener.Get(view.tweenBlocker.gameObject).onClick -= OnClickBlocker;
+            if (view.tweenBlocker)
+                UIEventListener.Get(view.tweenBlocker.gameObject).onClick -= OnClickBlocker;
         }
 
         /// <summary>

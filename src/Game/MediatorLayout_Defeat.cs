@@ -53,6 +53,7 @@ namespace MiroLor.Blitz.Game
         public override void OnRemove()
         {
             base.OnRemove();
+            modelLevel.levelFailed.Listener -= SetStats;
             switchLayout.Listener -= SwitchLayout;
             view.tweenedPanelMain.Listener -= OnTweenPanelMain;
         }

@@ -538,10 +538,9 @@ namespace MiroLor.Blitz.Game
             else // We lose
             {
                 modelStats.IncCounter( Model_Stats.Counters.LevelFailed, 1 );
-                // The coin statistic records the full mission reward, but the player receives only
-                // a tenth of it by integer division. For example, a reward of 25 coins is recorded
-                // as 25 and pays 2.
-                modelStats.IncCounter( Model_Stats.Counters.PlayerGotCoins, hostMissions.currentMission.reward.coins );
+                // The player receives a tenth of the mission reward by integer division, and the
+                // coin statistic records what is paid. For example, a reward of 25 coins pays 2.
+                modelStats.IncCounter( Model_Stats.Counters.PlayerGotCoins, hostMissions.currentMission.reward.coins / 10 );
 
                 modelGame.currentPlayer.cashCoins.value  += hostMissions.currentMission.reward.coins / 10;
 

@@ -88,7 +88,7 @@ namespace MiroLor.Blitz.Game
 				{
 					// Delay is in output samples. The channels are staggered by 0, 500 and 1000 so
 					// that the three columns do not start together.
-					channel.PlayDelayed(delay);
+					channel.Play(delay);
 				}
 				
 				channel.volume = volume;
