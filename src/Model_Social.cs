@@ -45,10 +45,10 @@ namespace MiroLor.Blitz
         {
             Debug.Log("Got " + achievements.Length + " achievements");
 
-            // Dictionary.Add throws if the same id arrives twice, for example if the descriptions
-            // callback ran first and already inserted it.
+            // The loaded progress replaces a zero-progress entry that the descriptions callback
+            // may have inserted first.
             for (int i = 0; i < achievements.Length; i++)
-                _achievements.Add(achievements[i].id, achievements[i]);
+                _achievements[achievements[i].id] = achievements[i];
 
         }
 

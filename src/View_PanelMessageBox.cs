@@ -38,10 +38,13 @@ namespace MiroLor.Blitz
 			base.HidePanelMain();
 
 			// The callback is sent after base.HidePanelMain, so the handler runs once the panel
-			// has started hiding. DontRequireReceiver means a misspelled or missing method fails
-			// silently.
+			// has started hiding, and then cleared, so closing again sends nothing.
+			// DontRequireReceiver means a misspelled or missing method fails silently.
 			if (functionToActuallyCallOnExit != null && functionToActuallyCallOnExit.Length > 0)
+			{
 				handlerObject.SendMessage(functionToActuallyCallOnExit, gameObject, SendMessageOptions.DontRequireReceiver);
+				functionToActuallyCallOnExit = string.Empty;
+			}
 		}
 
 

@@ -239,6 +239,7 @@ namespace MiroLor.Blitz.Tests
             Assert.True(box.buttonClose.activeSelf);
             box.ShowBuyDialog(200, 3, "Buy", handler.gameObject, "OnCoins", "OnStars");
             box.buttonBuyForCoins.SendMessage("OnClick");
+            box.HidePanelMain();
             box.ShowOk(handler.gameObject, "OnOk", "Label_Mission");
             box.buttonClose.SendMessage("OnClick");
 

@@ -36,7 +36,9 @@ namespace MiroLor.Blitz.Menu {
 					for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; (int)skill < 6; skill++) _skills[(int)skill].Init();
 				}
 				
-				// info must be assigned before the icons and listeners below, since they read it.
+				// info must be assigned before the icons and listeners below, since they read it. The
+				// previous model's listener is removed first, so only the model shown updates the item.
+				if (info != null)	info.currLevelNum.signal.Listener -= OnChangeLevel;
 				info	= value;
 				
 				header					= value.stringHeader;
@@ -57,11 +59,13 @@ namespace MiroLor.Blitz.Menu {
 					buttonCostCoins.onClick.Add(new EventDelegate(this, "OnClickButtonCostCoins"));
 				}
 				
-				// Each assignment adds another listener and none is removed, so reusing an item
-				// for several models keeps old ones updating it.
 				info.currLevelNum.signal.Listener += OnChangeLevel;
 				OnChangeLevel(info.currLevelNum.value);
 			}
+		}
+		
+		private void OnDestroy() {
+			if (info != null)	info.currLevelNum.signal.Listener -= OnChangeLevel;
 		}
 		
 		public string header				{ set { if (labelHeader)			labelHeader.text				= value; } }

@@ -26,13 +26,18 @@ namespace MiroLor.Blitz.Menu {
 		public Model_Award info {
 			get { return _info; }
 			set {
+				// The previous model's listener is removed, so only the model shown updates the row.
+				if (_info != null)	_info.changeModel.Listener -= OnChangeModel;
 				_info	= value;
 				
-				// The listener is added on each assignment and never removed.
 				_info.changeModel.Listener += OnChangeModel;
 				
 				OnChangeModel();
 			}
+		}
+		
+		private void OnDestroy() {
+			if (_info != null)	_info.changeModel.Listener -= OnChangeModel;
 		}
 		
 		public string iconAwardName				{ set { if (iconAward)				iconAward.spriteName		= value; } }

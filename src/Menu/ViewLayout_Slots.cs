@@ -455,9 +455,9 @@ namespace MiroLor.Blitz.Menu
             Vector2 slotPos = GetSlotPos(gridX, gridY, slotsAnimOffset[gridX]);
             float maxMagnitude = slotBaseSize.y + margins.y;
             float magnitude = Mathf.Min(maxMagnitude, (slotPos - centerPos).magnitude);
-            // Scale is 1 at the payline and falls linearly to 1 - 1.2 = -0.2 at one cell away or
-            // more with the defaults.
-            Vector2 scale = Vector2.one - this.centerSlotsScale * (magnitude / maxMagnitude);
+            // Scale is centerSlotsScale (1.2 by default) at the payline and falls linearly to 1 at
+            // one cell away or more.
+            Vector2 scale = Vector2.Lerp(this.centerSlotsScale, Vector2.one, magnitude / maxMagnitude);
             return scale;
         }
 
