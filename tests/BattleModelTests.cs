@@ -164,6 +164,17 @@ namespace MiroLor.Blitz.Tests
             // The squads leave and the home's reserve comes back to 0.
             Run(level, 5f);
             Assert.Equal(0f, home.reservePopulation);
+
+            // A building taken while its squads wait loses them: taken back at once, it sends no more.
+            LevelVO_Building fort = At(level, 5);
+            fort.currentPopulation = 30f;
+            Assert.True(level.Attack(fort, At(level, 7)));
+            LevelVO_Unit blue = level.listOfUnits.Find(u => u.army.home == fort);
+            while (fort.playerID == 2) fort.Defence(unit);
+            while (fort.playerID == 1) fort.Defence(blue);
+            Run(level, 5f);
+            Assert.Equal(0f, fort.reservePopulation);
+            Assert.Equal(1, blue.army.population);
         }
 
         [Fact]

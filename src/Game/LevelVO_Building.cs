@@ -589,6 +589,9 @@ namespace MiroLor.Blitz.Game
                     playerID = unit.army.playerID;
                     currentPopulation = -(currentPopulation + reservePopulation);
                     reservePopulation = 0f;
+                    // The units still waiting to leave were counted in the reserve and fell with it.
+                    for (int i = 0; i < _level.listOfArmies.Count; i++)
+                        if (_level.listOfArmies[i].home == this) _level.listOfArmies[i].reserved = 0;
 
                     for (int i = 0; i < _level.players.Count; i++)
                         hateFactor[i] = 0f;
