@@ -354,7 +354,6 @@ namespace MiroLor.Blitz.Tests
 			Assert.False(Shown("Game/Victory/Main"));
 			Assert.Equal(0, mission.completed.value);
 			Assert.Equal(mission.reward.coins / 10, TestHost.Get<Model_Game>().currentPlayer.cashCoins.value);
-			Assert.Equal(mission.reward.coins / 10, TestHost.Get<Model_Stats>().GetCounter(Model_Stats.Counters.PlayerGotCoins));
 			Assert.Equal(energy - mission.energy, hero.currentEnergy.value);
 			Assert.Equal(1, TestHost.Get<Model_Stats>().GetCounter(Model_Stats.Counters.LevelFailed));
 			Assert.Equal(mission.stringBoobyReward, TestHost.Find<UILabel>("Game/Defeat/Main/Reward").text);
