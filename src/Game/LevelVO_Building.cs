@@ -767,7 +767,8 @@ namespace MiroLor.Blitz.Game
             base.ReadSave();
 
             // Each field is built with the current value as its default, used when no save exists,
-            // and the saved values are read back; ClearSave and WriteSave need ReadSave to have run first.
+            // and the saved values are read back; ClearSave and WriteSave need ReadSave to have run
+            // first.
             pfCurrentPlayerID = new PrefsFieldInt(ShadowHelper.ToPrefsKey(Prefs.CurrentPlayerID), playerID);
             pfCurrentLevel = new PrefsFieldInt(ShadowHelper.ToPrefsKey(Prefs.CurrentLevel), level);
             pfCurrentPopulation = new PrefsFieldFloat(ShadowHelper.ToPrefsKey(Prefs.CurrentPopulation), currentPopulation);
