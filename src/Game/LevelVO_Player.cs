@@ -179,8 +179,8 @@ namespace MiroLor.Blitz.Game {
 		public float maxPopulation;
 		public float limPopulation;
 
-		public float[] skillPoints = new float[6];
-		public float[] boostTimers = new float[6];
+		public float[] skillPoints = new float[(int) Model_Player.Skills.Count];
+		public float[] boostTimers = new float[(int) Model_Player.Skills.Count];
 
 		public int ID;
 		public int difficulty;
@@ -289,8 +289,7 @@ namespace MiroLor.Blitz.Game {
 			}
 
 			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; ++skill) {
-				float tempValue = (ID > 1 ? DefaultSkill : PlayerSkill);
-				this.skillPoints[(int) skill] = tempValue;
+				this.skillPoints[(int) skill] = (ID > 1 ? DefaultSkill : PlayerSkill);
 				this.boostTimers[(int) skill] = 0;
 			}
 		}
@@ -311,11 +310,11 @@ namespace MiroLor.Blitz.Game {
 		/// </summary>
 		public override void SyncUpdate() {
 			for(Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; ++skill) {
-				float tempValue = (ID == 1 ? PlayerSkill : DefaultSkill);
-				this.skillPoints[(int)skill] = tempValue * 1;
+				float baseSkill = (ID == 1 ? PlayerSkill : DefaultSkill);
+				this.skillPoints[(int)skill] = baseSkill;
 				if(boostTimers[(int)skill] > 0) {
 					boostTimers[(int)skill] -= Model_Level.deltaFrameTime;
-					this.skillPoints[(int)skill] = tempValue * 2;
+					this.skillPoints[(int)skill] = baseSkill * 2;
 				}
 			}
 
@@ -412,7 +411,7 @@ namespace MiroLor.Blitz.Game {
 				float maxTime = float.MinValue;
 				float minTime = float.MaxValue;
 				float sumTime = 0;
-				float sumTimeCount = float.MinValue;
+				float latestArmyTime = float.MinValue;
 				float factorArmiesCount = 0;
 				float syncFactor = 1f;
 				// Sources are already sorted best first. They are added one at a time until the
@@ -437,8 +436,8 @@ namespace MiroLor.Blitz.Game {
 						syncFactor = 1 + factorArmiesCount * Mathf.Max(0f, 1 - normalTimeAtt / sumTime);
 						factorArmiesCount++;
 					}
-					sumTimeCount = Mathf.Max(sumTimeCount, source.route.armyTime);
-					float projDamageNeeded = needDamageToCapture + target.ProjectedGrowth(sumTimeCount) * target.curBuildingArmor;
+					latestArmyTime = Mathf.Max(latestArmyTime, source.route.armyTime);
+					float projDamageNeeded = needDamageToCapture + target.ProjectedGrowth(latestArmyTime) * target.curBuildingArmor;
 					LogA(" --- INFO sumProjDamage = " + targetStructur.sumProjDamage + " sumCasualites =" + targetStructur.sumCasualites);
 					targetStructur.profitDamage = Mathf.Max(
 						0,
@@ -457,12 +456,12 @@ namespace MiroLor.Blitz.Game {
 				// favoured strongly.
 				float coofPopul = 2.0f - targetPlayer.curPopulation / targetPlayer.maxPopulation;
 				float needClicks = target.RatingForCapture + (target.level / 5f);
-				float isHate = 1f + (float) target.hateFactor[ID] / maxPopulation;
-				float isStup = 1f + (float) target.stupFactor[ID] / maxPopulation;
+				float hateMultiplier = 1f + target.hateFactor[ID] / maxPopulation;
+				float stupMultiplier = 1f + target.stupFactor[ID] / maxPopulation;
 				// Hate raises the score and stup lowers it. Dividing by _underAttack + 1 lowers
 				// the score of targets that already draw attacks.
 				targetStructur.finalProfit = targetStructur.profitDamage * needClicks
-					* (isHate / isStup) * coofPopul * coofPopul / (target._underAttack + 1);
+					* (hateMultiplier / stupMultiplier) * coofPopul * coofPopul / (target._underAttack + 1);
 				listOfTarget.Add(targetStructur);
 			}
 			LogA("   >INFO targets = " + listOfTarget.Count);
@@ -589,19 +588,19 @@ namespace MiroLor.Blitz.Game {
 
 			List<IndexSupportRating> list = new List<IndexSupportRating>();
 
-			LevelVO_Building building2;
-			for(int i2 = 0; i2 < destitute.Count; ++i2) {
-				building2 = destitute[i2];
-				sumPopulation = GetSumPopulation(building2, true);
-				minPopulation = GetMinPopulation(building2) * 0.5f;
+			LevelVO_Building destituteBuilding;
+			for(int i = 0; i < destitute.Count; ++i) {
+				destituteBuilding = destitute[i];
+				sumPopulation = GetSumPopulation(destituteBuilding, true);
+				minPopulation = GetMinPopulation(destituteBuilding) * 0.5f;
 				for(int j = 0; j < protect.Count; ++j) {
 					building = protect[j];
 					float needPopulation = minPopulation - sumPopulation;
 					float haveSupport = building.ProjectedArmySize;
-					LevelVO_Building.Route route = building.GetRoute(building2, false);
+					LevelVO_Building.Route route = building.GetRoute(destituteBuilding, false);
 					if(route == null)
 						continue;
-					float survivalRate = Mathf.Max(0, 1 - ((float) route.casualties / (float) building.ProjectedArmySize));
+					float survivalRate = Mathf.Max(0, 1 - ((float) route.casualties / building.ProjectedArmySize));
 					Log("haveSupport=" + haveSupport + " survivalRate=" + survivalRate);
 					// Routes that would lose more than two thirds of the army are not worth
 					// sending as support.
@@ -611,7 +610,7 @@ namespace MiroLor.Blitz.Game {
 					IndexSupportRating item = new IndexSupportRating();
 					item.route = route;
 					item.survivalRate = survivalRate;
-					item.profitSupport = (needPopulation + haveSupport * survivalRate) * building2.RatingForProtect;
+					item.profitSupport = (needPopulation + haveSupport * survivalRate) * destituteBuilding.RatingForProtect;
 
 					Log("profitSupport=" + item.profitSupport);
 					list.Add(item);
@@ -713,7 +712,7 @@ namespace MiroLor.Blitz.Game {
 				IndexSupportRating item = new IndexSupportRating();
 				item.route = route;
 				item.survivalRate = Mathf.Max(0, 1f
-					- ((float) route.casualties / (float) source.ProjectedArmySize));
+					- ((float) route.casualties / source.ProjectedArmySize));
 
 				// Donors are ranked by surviving troops delivered per unit of travel time.
 				item.profitSupport = item.survivalRate
@@ -789,18 +788,18 @@ namespace MiroLor.Blitz.Game {
 
 			List<IndexSupportRating> list = new List<IndexSupportRating>();
 
-			LevelVO_Building building2;
-			for(int i2 = 0; i2 < destitute.Count; ++i2) {
-				building2 = destitute[i2];
-				sumPopulation = GetSumPopulation(building2, true);
+			LevelVO_Building destituteBuilding;
+			for(int i = 0; i < destitute.Count; ++i) {
+				destituteBuilding = destitute[i];
+				sumPopulation = GetSumPopulation(destituteBuilding, true);
 				for(int j = 0; j < upgrade.Count; ++j) {
 					building = upgrade[j];
-					float needPopulation = building2.curCostUpgrade + building2.maxPopulation - sumPopulation;
+					float needPopulation = destituteBuilding.curCostUpgrade + destituteBuilding.maxPopulation - sumPopulation;
 					float haveSupport = building.ProjectedArmySize;
-					LevelVO_Building.Route route = building.GetRoute(building2, false);
+					LevelVO_Building.Route route = building.GetRoute(destituteBuilding, false);
 					if(route == null)
 						continue;
-					float survivalRate = Mathf.Max(0, 1 - ((float) route.casualties / (float) building.ProjectedArmySize));
+					float survivalRate = Mathf.Max(0, 1 - ((float) route.casualties / building.ProjectedArmySize));
 					Log("haveUpgrade=" + haveSupport + " survivalRate=" + survivalRate);
 					// Upgrade transfers demand a higher survival rate than defensive support,
 					// which accepts 0.33.
@@ -810,7 +809,7 @@ namespace MiroLor.Blitz.Game {
 					IndexSupportRating item = new IndexSupportRating();
 					item.route = route;
 					item.survivalRate = survivalRate;
-					item.profitSupport = (needPopulation + haveSupport * survivalRate) * building2.RatingForUpgrade;
+					item.profitSupport = (needPopulation + haveSupport * survivalRate) * destituteBuilding.RatingForUpgrade;
 
 					Log("profitUpgrade=" + item.profitSupport);
 					list.Add(item);
