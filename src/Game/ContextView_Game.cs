@@ -19,7 +19,7 @@ namespace MiroLor.Blitz.Game
 
 			//This context must be created on Awake of the view, since
 			//"ContextView's Awake() sets context, so, you can't create a new Context{} instance variable."
-			context = new Context_Game((MonoBehaviour)this);
+			context = new Context_Game(this);
 		}
 		
 

@@ -281,8 +281,8 @@ namespace MiroLor.Blitz.Game
 			{
                 float under = attackPower / curBuildingArmor - supportPower;
                 float over = currentPopulation;
-                float home = (over + 1) / (under + 1);
-                return home * ratingForAttack[(int)type];
+                float ratio = (over + 1) / (under + 1);
+                return ratio * ratingForAttack[(int)type];
 			}
 		}
 
@@ -296,8 +296,8 @@ namespace MiroLor.Blitz.Game
             {
                 float under = attackPower / curBuildingArmor - supportPower;
                 float over = currentPopulation;
-                float home = (over + 1) / (under + 1);
-                return home * ratingForSupport[(int)type];
+                float ratio = (over + 1) / (under + 1);
+                return ratio * ratingForSupport[(int)type];
             }
         }
 
@@ -320,8 +320,8 @@ namespace MiroLor.Blitz.Game
                 float over = currentPopulation;
                 // The inverse of the attack ratio, so buildings under heavy pressure with few
                 // defenders rank first.
-                float home = (under + 1) / (over + 1);
-                return home * ratingForProtect[(int)type];
+                float ratio = (under + 1) / (over + 1);
+                return ratio * ratingForProtect[(int)type];
             }
         }
 
@@ -335,8 +335,8 @@ namespace MiroLor.Blitz.Game
             {
                 // Fullness divided by level, so full low-level buildings rank highest for an
                 // upgrade.
-                float home = currentPopulation / maxPopulation / level;
-                return home * ratingForUpgrade[(int)type];
+                float ratio = currentPopulation / maxPopulation / level;
+                return ratio * ratingForUpgrade[(int)type];
             }
         }
 
@@ -398,8 +398,8 @@ namespace MiroLor.Blitz.Game
             currentPopulation = 0;
             reservePopulation = 0;
 
-            hateFactor = new float[5];
-            stupFactor = new float[5];
+            hateFactor = new float[LevelVO_Player.maxPlayers];
+            stupFactor = new float[LevelVO_Player.maxPlayers];
 
             listOfNeighbors = new List<Neighbor>();
         }
@@ -465,14 +465,13 @@ namespace MiroLor.Blitz.Game
             {
                 chargeAction -= curCostEffect;
 
-                Vector2 killed = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
-                killed = _level.KillNearestUnit(this, CurrentRadiusEffect);
+                Vector2 killed = _level.KillNearestUnit(this, CurrentRadiusEffect);
 
                 if (killed.x != float.NegativeInfinity)
                     shot.Dispatch(killed);
             }
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < LevelVO_Player.maxPlayers; i++)
 			{
                 if (stupFactor[i] > 0f)
                 {
@@ -483,14 +482,14 @@ namespace MiroLor.Blitz.Game
 			// Counts distinct hostile players that are awake among neighbours; it does not count
 			// units.
 			_underAttack = 0;
-			int[] playersVisible = new int[5];
+			int[] playersVisible = new int[LevelVO_Player.maxPlayers];
 			for(int i = 0; i < listOfNeighbors.Count; i++)
 			{
 				Neighbor neighbor = listOfNeighbors[i];
                 if (neighbor.self.playerID != playerID && !_level.players[neighbor.self.playerID].sleep)
                     playersVisible[neighbor.self.playerID] = 1;
 			}
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < LevelVO_Player.maxPlayers; i++)
 			{
 				_underAttack += playersVisible[i];
 			}
@@ -651,19 +650,19 @@ namespace MiroLor.Blitz.Game
             zone.self = null;
             zone.length = new float[5];
 
-            for (int level = 4; level >= 0; level--)
+            for (int levelIndex = 4; levelIndex >= 0; levelIndex--)
             {
                 float length = 0f;
                 for (int p = 1; p < route.trajectory.Count; p++)
                 {
-                    length += ShadowMath.GetChordLengthAlt(position, radiusEffect[(int)type][level], route.trajectory[p - 1].position, route.trajectory[p].position);
+                    length += ShadowMath.GetChordLengthAlt(position, radiusEffect[(int)type][levelIndex], route.trajectory[p - 1].position, route.trajectory[p].position);
                 }
 
-                if (level == 4 && length <= 0f)
+                if (levelIndex == 4 && length <= 0f)
                     return;
 
                 zone.self = this;
-                zone.length[level] = length;
+                zone.length[levelIndex] = length;
             }
 
             if (zone.self != null)
@@ -701,7 +700,7 @@ namespace MiroLor.Blitz.Game
 					// player blocks the route unless ignoreAvailable is set.
 					for(int j = 1; j < route.way.Count; j++)
 					{
-						if (playerID != route.way[j].playerID && ignoreAvailable == false)
+						if (playerID != route.way[j].playerID && !ignoreAvailable)
 						{
 							route.available = false;
 							break;
@@ -722,8 +721,8 @@ namespace MiroLor.Blitz.Game
                                     // Time spent in the enemy zone divided by the zone's seconds
                                     // per shot gives the expected shots taken, counted as units
                                     // lost.
-                                    float tms = zone.length[zone.self.level - 1] / curArmySpeed / BaseSpeedArmy + factorArmyTime;
-                                    route.casualties += (int)(tms / zone.self.curCostEffect);
+                                    float timeInZone = zone.length[zone.self.level - 1] / curArmySpeed / BaseSpeedArmy + factorArmyTime;
+                                    route.casualties += (int)(timeInZone / zone.self.curCostEffect);
                                 }
                             }
                         }

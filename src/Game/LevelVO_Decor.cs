@@ -15,9 +15,8 @@ namespace MiroLor.Blitz.Game
 		public void Parse(JSONObject obj)
 		{
             layer = (int)obj["Layer"].f;
-            // With flipH, x is mirrored. The flipped branch reads .f while the unflipped branch
-            // reads .n.
-            position = new Vector2(_level.mission.flipH ? -obj["Position"][0].f : obj["Position"][0].n, obj["Position"][1].f);
+            // With flipH, x is mirrored.
+            position = new Vector2(_level.mission.flipH ? -obj["Position"][0].f : obj["Position"][0].f, obj["Position"][1].f);
             spriteName = obj["SpriteName"].str;
         }
 	}

@@ -52,29 +52,29 @@ namespace MiroLor.Blitz.Game
             safe = obj["Safe"].b;
             hidden = obj["Hidden"].b;
             // Same mirroring as in decor, so buildings and routes match a flipped map.
-            position = new Vector2(_level.mission.flipH ? -obj["Position"][0].f : obj["Position"][0].n, obj["Position"][1].f);
+            position = new Vector2(_level.mission.flipH ? -obj["Position"][0].f : obj["Position"][0].f, obj["Position"][1].f);
             size = new Vector2(obj["Size"][0].f, obj["Size"][1].f);
 
-            JSONObject list = obj["Edges"];
-            for (int i = 0; i < list.list.Count; i++)
+            JSONObject edges = obj["Edges"];
+            for (int i = 0; i < edges.list.Count; i++)
             {
-                edgeList.Add((int)list[i].f);
+                edgeList.Add((int)edges[i].f);
             }
 
-            JSONObject building = obj["Building"];
+            JSONObject buildingData = obj["Building"];
             // Building array layout: [playerID, type name, level, population]. An unknown type
             // name falls back to Town.
-            if (building)
+            if (buildingData)
             {
                 this.building = new LevelVO_Building(_level);
                 this.building.nodeID = ID;
                 this.building.layer = layer;
                 this.building.position = position;
                 this.building.basePosition = position;
-                this.building.playerID = (int)building[0].f;
-                this.building.type = ShadowTools.ToEnum<LevelVO_Building.Type>(building[1].str, LevelVO_Building.Type.Town);
-                this.building.level = (int)building[2].f;
-                this.building.currentPopulation = (int)building[3].f;
+                this.building.playerID = (int)buildingData[0].f;
+                this.building.type = ShadowTools.ToEnum<LevelVO_Building.Type>(buildingData[1].str, LevelVO_Building.Type.Town);
+                this.building.level = (int)buildingData[2].f;
+                this.building.currentPopulation = (int)buildingData[3].f;
                 // Must come after playerID, type and level are set, because the sprites are chosen
                 // from them.
                 this.building.UpdateSpriteset();
@@ -96,88 +96,88 @@ namespace MiroLor.Blitz.Game
             // Odd sets hold 5 slots and even sets hold 4, matching squads of at most
             // unitsInFormation units. Out sets put every slot at the same fixed offset, whatever
             // the width.
-            List<Vector2> val = new List<Vector2>();
+            List<Vector2> formation = new List<Vector2>();
 
             float height = width;
             switch (type)
             {
                 case FormationSet.InEven:
                     {
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-.5f * width, 0f));
-                        val.Add(new Vector2(0.5f * width, 0f));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0f));
+                        formation.Add(new Vector2(0.5f * width, 0f));
                     }
                     break;
 
                 case FormationSet.InOdd:
                     {
-                        val.Add(new Vector2(0f * width, 0f));
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-.5f * width, 0f));
-                        val.Add(new Vector2(0.5f * width, 0f));
+                        formation.Add(new Vector2(0f * width, 0f));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0f));
+                        formation.Add(new Vector2(0.5f * width, 0f));
                     }
                     break;
 
                 case FormationSet.GoEven:
                     {
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-1f * width, -0.5f * height));
-                        val.Add(new Vector2(1f * width, -0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-1f * width, -0.5f * height));
+                        formation.Add(new Vector2(1f * width, -0.5f * height));
                     }
                     break;
 
                 case FormationSet.GoOdd:
                     {
-                        val.Add(new Vector2(0f * width, -0.5f * height));
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-1f * width, -0.5f * height));
-                        val.Add(new Vector2(1f * width, -0.5f * height));
+                        formation.Add(new Vector2(0f * width, -0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-1f * width, -0.5f * height));
+                        formation.Add(new Vector2(1f * width, -0.5f * height));
                     }
                     break;
 
                 case FormationSet.OutEven:
                     {
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
                     }
                     break;
 
                 case FormationSet.OutOdd:
                     {
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
-                        val.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
+                        formation.Add(new Vector2(24, 8));
                     }
                     break;
 
                 case FormationSet.RoundEven:
                     {
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-1f * width, -0.5f * height));
-                        val.Add(new Vector2(1f * width, -0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-1f * width, -0.5f * height));
+                        formation.Add(new Vector2(1f * width, -0.5f * height));
                     }
                     break;
 
                 case FormationSet.RoundOdd:
                     {
-                        val.Add(new Vector2(0f * width, -0.5f * height));
-                        val.Add(new Vector2(-.5f * width, 0.5f * height));
-                        val.Add(new Vector2(0.5f * width, 0.5f * height));
-                        val.Add(new Vector2(-1f * width, -0.5f * height));
-                        val.Add(new Vector2(1f * width, -0.5f * height));
+                        formation.Add(new Vector2(0f * width, -0.5f * height));
+                        formation.Add(new Vector2(-.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(0.5f * width, 0.5f * height));
+                        formation.Add(new Vector2(-1f * width, -0.5f * height));
+                        formation.Add(new Vector2(1f * width, -0.5f * height));
                     }
                     break;
             }
-            return val;
+            return formation;
         }
 
         #endregion

@@ -30,7 +30,7 @@ namespace MiroLor.Blitz.Game
 			SetDelegate(view.buttonBack, "OnClickButtonBack");
 			SetDelegate(view.buttonPlay, "OnClickButtonPlay");
 			
-			switchLayout.Listener += new Action<Enum_Layout>(SwitchLayout);
+			switchLayout.Listener += SwitchLayout;
 		}
 		
 		public override void OnRemove()
@@ -38,7 +38,7 @@ namespace MiroLor.Blitz.Game
 			DelDelegate(view.buttonBack);
 			DelDelegate(view.buttonPlay);
 			
-			switchLayout.Listener -= new Action<Enum_Layout>(SwitchLayout);
+			switchLayout.Listener -= SwitchLayout;
 			view.Free();
 			
 			base.OnRemove();

@@ -36,13 +36,13 @@ namespace MiroLor.Blitz.Game
 
 			// Stats are filled only when the level-passed signal fires, not at registration, so
 			// the counters hold their final values.
-			modelLevel.levelPassed.Listener += new Action(SetStats);
+			modelLevel.levelPassed.Listener += SetStats;
 
 			view.iconHeroName = hostHeroes.currentHero.spriteHeadName;
 			view.reward = hostMissions.currentMission.stringReward;
 			
-			switchLayout.Listener += new Action<Enum_Layout>(SwitchLayout);
-			view.tweenedPanelMain.Listener += new Action<View_Layout.TweenState>(OnTweenPanelMain);
+			switchLayout.Listener += SwitchLayout;
+			view.tweenedPanelMain.Listener += OnTweenPanelMain;
 		}
 		
 		public override void OnRemove()
@@ -52,10 +52,10 @@ namespace MiroLor.Blitz.Game
 			
 			// Removing a freshly built delegate works because delegate equality compares target
 			// and method, not the wrapper instance.
-			modelLevel.levelPassed.Listener -= new Action(SetStats);
+			modelLevel.levelPassed.Listener -= SetStats;
 
-			switchLayout.Listener -= new Action<Enum_Layout>(SwitchLayout);
-			view.tweenedPanelMain.Listener -= new Action<View_Layout.TweenState>(OnTweenPanelMain);
+			switchLayout.Listener -= SwitchLayout;
+			view.tweenedPanelMain.Listener -= OnTweenPanelMain;
 			view.Free();
 			
 			base.OnRemove();

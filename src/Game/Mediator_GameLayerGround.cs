@@ -22,12 +22,12 @@ namespace MiroLor.Blitz.Game
 			
 			view.Init();
 		
-			modelLevel.levelLoaded.Listener += new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener += LoadedMap;
 		}
 		
 		public override void OnRemove()
 		{
-			modelLevel.levelLoaded.Listener -= new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener -= LoadedMap;
 
 			view.Free();
 			

@@ -30,7 +30,7 @@ namespace MiroLor.Blitz.Game
 			LevelVO_Army.spritesetCavalry = new List<SFSpriteset>();
 			
 			string spriteName;
-			for (int p = 0; p < 5; p++)
+			for (int p = 0; p < LevelVO_Player.maxPlayers; p++)
 			{
 				string colorName;
 				// Index 0 takes the colour name of index 1, so players 0 and 1 share unit sprites.
@@ -48,15 +48,15 @@ namespace MiroLor.Blitz.Game
 				LevelVO_Army.spritesetCavalry.Add(new SFSpriteset("FBBZUnit_" + colorName + "_Cavalry"));
 
 				// 128 frames are named row_column with 8 columns: frame 19 becomes "_02_03".
-				for (int s = 0; s < 128; s++)
+				for (int s = 0; s < LevelVO_Unit.directions * LevelVO_Unit.steps; s++)
 				{
-					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetInfantry[p].name, (s / 8), (s % 8));
+					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetInfantry[p].name, (s / LevelVO_Unit.steps), (s % LevelVO_Unit.steps));
 					LevelVO_Army.spritesetInfantry[p].sprites.Add(view.atlasObjects.GetSprite(spriteName));
 
-					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetGuards[p].name, (s / 8), (s % 8));
+					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetGuards[p].name, (s / LevelVO_Unit.steps), (s % LevelVO_Unit.steps));
 					LevelVO_Army.spritesetGuards[p].sprites.Add(view.atlasObjects.GetSprite(spriteName));
 
-					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetCavalry[p].name, (s / 8), (s % 8));
+					spriteName = String.Format("{0}_{1:00}_{2:00}", LevelVO_Army.spritesetCavalry[p].name, (s / LevelVO_Unit.steps), (s % LevelVO_Unit.steps));
 					LevelVO_Army.spritesetCavalry[p].sprites.Add(view.atlasObjects.GetSprite(spriteName));
 				}
 			}
@@ -70,7 +70,7 @@ namespace MiroLor.Blitz.Game
 			
 			// Building sprites use ColorNames[p] directly, unlike units, so player 0 keeps its own
 			// building colour.
-			for (int p = 0; p < 5; p++)
+			for (int p = 0; p < LevelVO_Player.maxPlayers; p++)
 			{
 				LevelVO_Building.spritesetCannon.Add(new SFSpriteset("FBBZBuilding_Cannon"));
 				LevelVO_Building.spritesetForge.Add(new SFSpriteset("FBBZBuilding_Forge"));
@@ -81,7 +81,7 @@ namespace MiroLor.Blitz.Game
 				
 				// Five building levels are looked up by 1-based suffix, so the names end in 1 to
 				// 5.
-				for (int l = 0; l < 5; l++)
+				for (int l = 0; l < LevelVO_Building.MaxLevel; l++)
 				{
 					spriteName = LevelVO_Building.spritesetCannon[p].name + LevelVO_Player.ColorNames[p] + (l + 1).ToString();
 					LevelVO_Building.spritesetCannon[p].sprites.Add(view.atlasObjects.GetSprite(spriteName));
@@ -103,12 +103,12 @@ namespace MiroLor.Blitz.Game
 				}
 			}
 			
-			modelLevel.levelLoaded.Listener += new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener += LoadedMap;
 		}
 		
 		public override void OnRemove()
 		{
-			modelLevel.levelLoaded.Listener -= new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener -= LoadedMap;
 
 			view.Free();
 			

@@ -25,12 +25,12 @@ namespace MiroLor.Blitz.Game
 			// The layer starts inactive, so nothing is drawn until other code enables it.
 			NGUITools.SetActive(gameObject, false);
 		
-			modelLevel.levelLoaded.Listener += new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener += LoadedMap;
 		}
 		
 		public override void OnRemove()
 		{
-			modelLevel.levelLoaded.Listener -= new Action(LoadedMap);
+			modelLevel.levelLoaded.Listener -= LoadedMap;
 
 			view.Free();
 			
