@@ -104,11 +104,11 @@ namespace MiroLor.Blitz.Game
         /// Shows only the boosts the hero allows, then repositions the grid so hidden items leave
         /// no gaps.
         /// </summary>
-        public void UpdateBoostsShop(Model_Hero info)
+        public void UpdateBoostsShop(Model_Hero hero)
         {
             for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; skill++)
             {
-                _boosts[(int)skill].gameObject.SetActive(info.IsBoost(skill));
+                _boosts[(int)skill].gameObject.SetActive(hero.IsBoost(skill));
             }
             if (view.gridBoosts)
             {
@@ -316,29 +316,29 @@ namespace MiroLor.Blitz.Game
             {
                 // Pool shared by players 1 to 4: total minus player 0's share. For example, 100
                 // total and 40 held by player 0 leaves 60.
-                float result = LevelVO_Player.allResources - modelLevel.Player(0).curResources;
+                float pool = LevelVO_Player.allResources - modelLevel.Player(0).curResources;
                 view.lineRed.enabled = (modelLevel.Player(1).curResources > 0);
                 view.lineBlue.enabled = (modelLevel.Player(2).curResources > 0);
                 view.lineGreen.enabled = (modelLevel.Player(3).curResources > 0);
                 view.lineYellow.enabled = (modelLevel.Player(4).curResources > 0);
 
                 // A zero pool would divide by zero, so the bars keep their last anchors.
-                if (result > 0f)
+                if (pool > 0f)
                 {
                     // Anchors accumulate each share. With 60 in the pool and players 1 to 3
                     // holding 15, 15 and 30, the edges fall at 0.25, 0.5 and 1.0; yellow takes
                     // what remains.
-                    float var = modelLevel.Player(1).curResources / result;
-                    view.lineRed.rightAnchor.relative = var;
-                    view.lineBlue.leftAnchor.relative = var;
+                    float edge = modelLevel.Player(1).curResources / pool;
+                    view.lineRed.rightAnchor.relative = edge;
+                    view.lineBlue.leftAnchor.relative = edge;
 
-                    var += modelLevel.Player(2).curResources / result;
-                    view.lineBlue.rightAnchor.relative = var;
-                    view.lineGreen.leftAnchor.relative = var;
+                    edge += modelLevel.Player(2).curResources / pool;
+                    view.lineBlue.rightAnchor.relative = edge;
+                    view.lineGreen.leftAnchor.relative = edge;
 
-                    var += modelLevel.Player(3).curResources / result;
-                    view.lineGreen.rightAnchor.relative = var;
-                    view.lineYellow.leftAnchor.relative = var;
+                    edge += modelLevel.Player(3).curResources / pool;
+                    view.lineGreen.rightAnchor.relative = edge;
+                    view.lineYellow.leftAnchor.relative = edge;
                 }
             }
 

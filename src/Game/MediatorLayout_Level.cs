@@ -82,9 +82,9 @@ namespace MiroLor.Blitz.Game
                 // Only the results 0, 1 and 2 choose a track. Any other result, or a missing clip
                 // for the chosen slot, leaves the music source silent until a victory or defeat
                 // clip is set.
-                int num = ShadowMath.RandomValue( 3 ) ;
+                int track = ShadowMath.RandomValue( 3 ) ;
 
-			    if ( num == 0  &&  view.musicMap1 )
+			    if ( track == 0  &&  view.musicMap1 )
 			    {
 			        view.audioSourceMusic.clip = view.musicMap1 ;
 			        // The half-second delay is the same for every track and for the victory and
@@ -92,13 +92,13 @@ namespace MiroLor.Blitz.Game
 			        view.audioSourceMusic.PlayDelayed( 0.5f );
 			    }
 
-			    if ( num == 1  &&  view.musicMap2 )
+			    if ( track == 1  &&  view.musicMap2 )
 			    {
 			        view.audioSourceMusic.clip = view.musicMap2 ;
 			        view.audioSourceMusic.PlayDelayed( 0.5f );
 			    }
 
-			    if ( num == 2  &&  view.musicMap3 )
+			    if ( track == 2  &&  view.musicMap3 )
 			    {
 			        view.audioSourceMusic.clip = view.musicMap3 ;
 			        view.audioSourceMusic.PlayDelayed( 0.5f );
@@ -145,7 +145,8 @@ namespace MiroLor.Blitz.Game
             // Слушаем сигналы изменения громкости аудио каналов
             modelGame.currentPlayer.musicVolume.signal.Listener += OnChangeMainThemeVolume ;
             // Music volume goes to this level's music source only. Sound volume is applied to the
-            // global AudioListener, so it scales every sound in the scene, music included.
+            // global AudioListener, so it scales every sound in the scene but the music, whose
+            // source ignores the listener volume.
             modelGame.currentPlayer.soundVolume.signal.Listener += OnChangeAllSFXVolume ;
 
 
@@ -633,8 +634,7 @@ namespace MiroLor.Blitz.Game
 
 
         /// <summary>
-        /// Touch ID -2 in NGUI is the right mouse button, despite the comment below. A right press
-        /// only clears the selection.
+        /// Touch ID -2 in NGUI is the right mouse button. A right press only clears the selection.
         /// </summary>
         void OnPress( GameObject go, bool state )
         {

@@ -75,18 +75,18 @@ namespace MiroLor.Blitz.Game
 
                 foreach( LevelVO_Building building in modelLevel.listOfBuildings )
                 {
-                    GameObject go1 = NGUITools.AddChild( itemsCanvas, itemPrefab ) ;
+                    GameObject itemObject = NGUITools.AddChild( itemsCanvas, itemPrefab ) ;
 					// The prefab must carry an Item_Building component.
-					Item_Building _item = go1.GetComponent< Item_Building >();
-					_item.Init(building);
+					Item_Building item = itemObject.GetComponent< Item_Building >();
+					item.Init(building);
                     // The shared selection and radius effects come from the view and are set after
                     // Init.
-                    _item.fxBuildingSelect = view.fxBuildingSelect ;
-                    _item.fxBuildingRadius = view.fxBuildingRadius ;
-					_item.transform.localPosition = building.position ;
+                    item.fxBuildingSelect = view.fxBuildingSelect ;
+                    item.fxBuildingRadius = view.fxBuildingRadius ;
+					item.transform.localPosition = building.position ;
 					// Reset the scale, because AddChild under a scaled canvas could otherwise give
 					// items the wrong size.
-					_item.transform.localScale    = Vector3.one ;
+					item.transform.localScale    = Vector3.one ;
                 }
             }
         }

@@ -99,27 +99,27 @@ namespace MiroLor.Blitz.Game
 		{
 			// Triangular weights 200 wide centred at distance 270, 40 and -230: a distance of 140
 			// gives 0.35 for far, 0.5 for middle and 0 for near.
-			float factor00 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor - 270.0f) / 200.0f, 0.0f, 1.0f);
-			float factor01 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor -  40.0f) / 200.0f, 0.0f, 1.0f);
-			float factor02 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor + 230.0f) / 200.0f, 0.0f, 1.0f);
+			float farWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor - 270.0f) / 200.0f, 0.0f, 1.0f);
+			float middleWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor -  40.0f) / 200.0f, 0.0f, 1.0f);
+			float nearWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.distanceFactor + 230.0f) / 200.0f, 0.0f, 1.0f);
 			// Pan weights peak at -350, 0 and +350: a pan of 175 gives 0 for left, 0.5 for centre
 			// and 0.5 for right.
-			float factor10 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor + 350.0f) / 350.0f, 0.0f, 1.0f);
-			float factor11 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor       ) / 350.0f, 0.0f, 1.0f);
-			float factor12 = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor - 350.0f) / 350.0f, 0.0f, 1.0f);
+			float leftWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor + 350.0f) / 350.0f, 0.0f, 1.0f);
+			float centerWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor       ) / 350.0f, 0.0f, 1.0f);
+			float rightWeight = Mathf.Clamp(1.0f - Mathf.Abs(modelLevel.panFactor - 350.0f) / 350.0f, 0.0f, 1.0f);
 			
 			// Channel volume is the overall volume times the pan weight times the distance weight.
-			UpdateChannel(listOfDynamicAS[0], modelLevel.volumeFactor * factor10 * factor00, 0);
-			UpdateChannel(listOfDynamicAS[3], modelLevel.volumeFactor * factor10 * factor01, 0);
-			UpdateChannel(listOfDynamicAS[6], modelLevel.volumeFactor * factor10 * factor02, 0);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarLeft], modelLevel.volumeFactor * leftWeight * farWeight, 0);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleLeft], modelLevel.volumeFactor * leftWeight * middleWeight, 0);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearLeft], modelLevel.volumeFactor * leftWeight * nearWeight, 0);
 			
-			UpdateChannel(listOfDynamicAS[1], modelLevel.volumeFactor * factor11 * factor00, 500);
-			UpdateChannel(listOfDynamicAS[4], modelLevel.volumeFactor * factor11 * factor01, 500);
-			UpdateChannel(listOfDynamicAS[7], modelLevel.volumeFactor * factor11 * factor02, 500);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarCenter], modelLevel.volumeFactor * centerWeight * farWeight, 500);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleCenter], modelLevel.volumeFactor * centerWeight * middleWeight, 500);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearCenter], modelLevel.volumeFactor * centerWeight * nearWeight, 500);
 			
-			UpdateChannel(listOfDynamicAS[2], modelLevel.volumeFactor * factor12 * factor00, 1000);
-			UpdateChannel(listOfDynamicAS[5], modelLevel.volumeFactor * factor12 * factor01, 1000);
-			UpdateChannel(listOfDynamicAS[8], modelLevel.volumeFactor * factor12 * factor02, 1000);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarRight], modelLevel.volumeFactor * rightWeight * farWeight, 1000);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleRight], modelLevel.volumeFactor * rightWeight * middleWeight, 1000);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearRight], modelLevel.volumeFactor * rightWeight * nearWeight, 1000);
 		}
 		
 		protected void Update()
