@@ -33,7 +33,7 @@ namespace MiroLor.Blitz.Menu {
 				// six Item_Skill in enum order, ArmyArmor first.
 				if (gridSkills) {
 					_skills	= gridSkills.GetComponentsInChildren<Item_Skill>();
-					for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; (int)skill < 6; skill++) _skills[(int)skill].Init();
+					for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; skill++) _skills[(int)skill].Init();
 				}
 				
 				// info must be assigned before the icons and listeners below, since they read it. The
@@ -106,7 +106,7 @@ namespace MiroLor.Blitz.Menu {
 		/// </summary>
 		public void OnChangeLevel(int level) {
 			bool show = true;
-			for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; (int)skill < 6; skill++) {
+			for (Model_Player.Skills skill = Model_Player.Skills.ArmyArmor; skill < Model_Player.Skills.Count; skill++) {
 				int val = info.GetSkillPoints(skill);
 				if (val > 0) {
 					_skills[(int)skill].pointsPlus 	= val;
@@ -130,14 +130,14 @@ namespace MiroLor.Blitz.Menu {
 				NGUITools.SetActive(buttonCostStars.gameObject, !info.isMaxLevel);
 			}
 			
-			Color colorRed				= new Color(0.5f, 0.5f, 0.5f, 1.0f);
+			Color colorGrey				= Color.gray;
 			
 			// Pieces above the current level stay grey and locked: level 2 leaves pieces 3 and 4
 			// locked.
-			iconArtefactPiece1.color	= level<1 ? colorRed : Color.white;
-			iconArtefactPiece2.color	= level<2 ? colorRed : Color.white;
-			iconArtefactPiece3.color	= level<3 ? colorRed : Color.white;
-			iconArtefactPiece4.color	= level<4 ? colorRed : Color.white;
+			iconArtefactPiece1.color	= level<1 ? colorGrey : Color.white;
+			iconArtefactPiece2.color	= level<2 ? colorGrey : Color.white;
+			iconArtefactPiece3.color	= level<3 ? colorGrey : Color.white;
+			iconArtefactPiece4.color	= level<4 ? colorGrey : Color.white;
 			
 			ShadowTools.Find<UISprite>(iconArtefactPiece1.gameObject, "Lock").enabled = level<1;
 			ShadowTools.Find<UISprite>(iconArtefactPiece2.gameObject, "Lock").enabled = level<2;

@@ -36,7 +36,7 @@ namespace MiroLor.Blitz.Menu
 			_skills = view.gridPlayerSkillPoints.GetComponentsInChildren<Item_Skill>();
 			// Assumes the grid has at least six Item_Skill children, in the same order as the
 			// Model_Player.Skills values 0–5. With fewer children this throws.
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < (int)Model_Player.Skills.Count; i++)
 			{
 				_skills[i].Init();
 				_skills[i].clickButtonUp.Listener += OnClickButtonUp;
@@ -53,7 +53,7 @@ namespace MiroLor.Blitz.Menu
 			switchLayout.Listener -= SwitchLayout;
 			switchHelp.Listener -= SwitchHelp;
 
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < (int)Model_Player.Skills.Count; i++)
 			{
 				_skills[i].clickButtonUp.Listener -= OnClickButtonUp;
 				_skills[i].clickButtonDown.Listener -= OnClickButtonDown;
@@ -62,7 +62,7 @@ namespace MiroLor.Blitz.Menu
 
 		private void UpdatePlayerSkills(Model_Player info)
 		{
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < (int)Model_Player.Skills.Count; i++)
 			{
 				_skills[i].points = info.GetSkillPoints((Model_Player.Skills)i).value;
 				// The button states are recomputed after every change, so the up and down buttons

@@ -20,12 +20,12 @@ namespace MiroLor.Blitz.Menu
 
 			if (grid)
 			{
-				UICenterOnChild _centerGrid = grid.GetComponent<UICenterOnChild>();
-				if (_centerGrid)
+				UICenterOnChild centerOnChild = grid.GetComponent<UICenterOnChild>();
+				if (centerOnChild)
 				{
 					// Assigns onCenter rather than adding to it, so any handler set on the
 					// component before this is replaced.
-					_centerGrid.onCenter = OnCenterGrid;
+					centerOnChild.onCenter = OnCenterGrid;
 				}
 			}
 		}

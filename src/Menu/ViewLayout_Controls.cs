@@ -188,7 +188,7 @@ namespace MiroLor.Blitz.Menu
 			{
 				// Decays the speed by 1 per second toward zero, e.g. a speed of 2 stops in about 2
 				// s, and each frame rotates by half the current speed.
-				_rotateHero -= Mathf.Sign(_rotateHero) * Time.deltaTime * 1f;
+				_rotateHero -= Mathf.Sign(_rotateHero) * Time.deltaTime;
 				_currHero.transform.Rotate(new Vector3(0f, _rotateHero * 0.5f, 0f));
 			}
 			else

@@ -48,10 +48,10 @@ namespace MiroLor.Blitz.Menu
 
 			if (grid)
 			{
-				UICenterOnChild _centerGrid = grid.GetComponent<UICenterOnChild>();
-				if (_centerGrid)
+				UICenterOnChild centerOnChild = grid.GetComponent<UICenterOnChild>();
+				if (centerOnChild)
 				{
-					_centerGrid.onCenter = OnCenterGrid;
+					centerOnChild.onCenter = OnCenterGrid;
 				}
 			}
 		}

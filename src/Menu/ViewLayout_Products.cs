@@ -25,12 +25,12 @@ namespace MiroLor.Blitz.Menu
                 // Clears earlier items first so calling Init again rebuilds the list instead of
                 // appending to it.
                 ShadowTools.DestroyAllChildren( grid.gameObject);
-                foreach (Model_Product item in collection)
+                foreach (Model_Product product in collection)
                 {
                     Item_Product itemProduct = NGUITools.AddChild(grid.gameObject, itemPrefab).GetComponent<Item_Product>();
-                    itemProduct.Info = item;
-                    itemProduct.header = item.stringHeader;
-                    itemProduct.iconName = item.spriteName;
+                    itemProduct.Info = product;
+                    itemProduct.header = product.stringHeader;
+                    itemProduct.iconName = product.spriteName;
                 }
 
                 // Lays out the new children; without it they stay stacked where AddChild placed

@@ -78,10 +78,10 @@ namespace MiroLor.Blitz.Menu
             public UISprite sprite;
             private bool needsStop;
 
-            public SlotItem(GameObject gameObject, SlotType objectSlot)
+            public SlotItem(GameObject gameObject, SlotType slotType)
             {
                 this.gameObject = gameObject;
-                this.slotType = objectSlot;
+                this.slotType = slotType;
                 this.sprite = gameObject.GetComponent<UISprite>();
             }
 
@@ -179,14 +179,14 @@ namespace MiroLor.Blitz.Menu
                 {
                     for (int i = 0; i < slotsX; i++)
                     {
-                        GameObject sl = NGUITools.AddChild(parent, slotPrefab);
-                        SlotItem r = new SlotItem(sl, this.slots[rnd.Next(0, this.slots.Count)]);
-                        UISprite image = r.sprite;
-                        image.spriteName = r.slotType.spriteName;
+                        GameObject slotObject = NGUITools.AddChild(parent, slotPrefab);
+                        SlotItem slotItem = new SlotItem(slotObject, this.slots[rnd.Next(0, this.slots.Count)]);
+                        UISprite image = slotItem.sprite;
+                        image.spriteName = slotItem.slotType.spriteName;
                         image.MakePixelPerfect();
-                        sl.transform.localPosition = GetSlotPos(i, j, slotsAnimOffset[i]);
-                        sl.transform.localScale = GetSlotScale(i, j, r);
-                        slotItems[j, i] = r;
+                        slotObject.transform.localPosition = GetSlotPos(i, j, slotsAnimOffset[i]);
+                        slotObject.transform.localScale = GetSlotScale(i, j, slotItem);
+                        slotItems[j, i] = slotItem;
                     }
                 }
             }
@@ -323,7 +323,7 @@ namespace MiroLor.Blitz.Menu
             {
                 // Losing result: each reel avoids the previous reel's symbol, so all three never
                 // match; half the time reel 1 copies reel 0 for a near miss.
-                List<SlotType> sublist = new List<SlotType>();
+                List<SlotType> sublist;
                 for (int i = 0; i < slotsX; i++)
                 {
                     sublist = new List<SlotType>(this.slots);
@@ -457,8 +457,7 @@ namespace MiroLor.Blitz.Menu
             float magnitude = Mathf.Min(maxMagnitude, (slotPos - centerPos).magnitude);
             // Scale is centerSlotsScale (1.2 by default) at the payline and falls linearly to 1 at
             // one cell away or more.
-            Vector2 scale = Vector2.Lerp(this.centerSlotsScale, Vector2.one, magnitude / maxMagnitude);
-            return scale;
+            return Vector2.Lerp(this.centerSlotsScale, Vector2.one, magnitude / maxMagnitude);
         }
 
         private Vector2 GetSlotSize(int gridX, int gridY, SlotItem slotItem)
@@ -471,11 +470,11 @@ namespace MiroLor.Blitz.Menu
         private Vector2 GetSlotPos(int gridX, int gridY, Vector2 offset)
         {
             int dxToCenterX = gridX - centerX;
-            int dxToCenterY = gridY - centerY;
+            int dyToCenterY = gridY - centerY;
             // Cells are spaced slotBaseSize + margins apart around slotsCenter; row 0 sits one
             // cell below centre because y grows with the row index.
             return offset + new Vector2(slotsCenter.x + dxToCenterX * (slotBaseSize.x + margins.x),
-             slotsCenter.y + dxToCenterY * (slotBaseSize.y + margins.y));
+             slotsCenter.y + dyToCenterY * (slotBaseSize.y + margins.y));
         }
 
     }
