@@ -52,16 +52,16 @@ namespace MiroLor.Blitz
 
         }
 
-        void ProcessLoadAchievementDescriptions(IAchievementDescription[] achievements)
+        void ProcessLoadAchievementDescriptions(IAchievementDescription[] descriptions)
         {
-            Debug.Log("All " + achievements.Length + " achievements");
+            Debug.Log("All " + descriptions.Length + " achievements");
 
-            for (int i = 0; i < achievements.Length; i++)
+            for (int i = 0; i < descriptions.Length; i++)
             {
-                if (_achievements.ContainsKey(achievements[i].id) == false)
+                if (_achievements.ContainsKey(descriptions[i].id) == false)
                 {
                     IAchievement achievement = Social.CreateAchievement();
-                    achievement.id = achievements[i].id;
+                    achievement.id = descriptions[i].id;
                     achievement.percentCompleted = 0;
 
                     _achievements.Add(achievement.id, achievement);

@@ -651,9 +651,9 @@ namespace MiroLor.Blitz.Game
         void SortObjects()
         {
             List<LevelVO> objects = new List<LevelVO>(listOfBuildings.Count + listOfUnits.Count + listOfDecors.Count);
-            objects.AddRange(listOfBuildings.Cast<LevelVO>());
-            objects.AddRange(listOfUnits.Cast<LevelVO>());
-            objects.AddRange(listOfDecors.Cast<LevelVO>());
+            objects.AddRange(listOfBuildings);
+            objects.AddRange(listOfUnits);
+            objects.AddRange(listOfDecors);
 
             // A stable sort, so objects of one depth keep the order above.
             listOfSortedObjects = objects.OrderBy(o => o.depth).ToArray();

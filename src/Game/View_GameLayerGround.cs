@@ -11,7 +11,7 @@ namespace MiroLor.Blitz.Game
 		public Mesh mesh;
 
 		/// <summary>
-		/// Number of the ground texture the map is drawn with; the texture itself is a placeholder.
+		/// Number of the ground texture the map is drawn with.
 		/// </summary>
 		public int mapAtlas;
 
