@@ -164,8 +164,7 @@ namespace MiroLor.Blitz.Host
 		private static void BuildArtefacts(GameObject root)
 		{
 			ViewLayout_Artefacts view = Kit.Layout<ViewLayout_Artefacts>(root, "Artefacts", true);
-			UIScrollView scrollView;
-			view.grid = Carousel(view.panelMain.gameObject, out scrollView);
+			view.grid = Carousel(view.panelMain.gameObject, out _);
 
 			GameObject prefab = Kit.Prefab("ItemArtefact");
 			Item_Artefact item = prefab.AddComponent<Item_Artefact>();
@@ -195,8 +194,7 @@ namespace MiroLor.Blitz.Host
 		private static void BuildAwards(GameObject root)
 		{
 			ViewLayout_Awards view = Kit.Layout<ViewLayout_Awards>(root, "Awards", true);
-			UIScrollView scrollView;
-			view.grid = Carousel(view.panelMain.gameObject, out scrollView);
+			view.grid = Carousel(view.panelMain.gameObject, out _);
 
 			GameObject prefab = Kit.Prefab("ItemAward");
 			Item_Award item = prefab.AddComponent<Item_Award>();
@@ -217,8 +215,7 @@ namespace MiroLor.Blitz.Host
 		private static void BuildProducts(GameObject root)
 		{
 			ViewLayout_Products view = Kit.Layout<ViewLayout_Products>(root, "Products", true);
-			UIScrollView scrollView;
-			view.grid = Carousel(view.panelMain.gameObject, out scrollView);
+			view.grid = Carousel(view.panelMain.gameObject, out _);
 
 			GameObject prefab = Kit.Prefab("ItemProduct");
 			Item_Product item = prefab.AddComponent<Item_Product>();

@@ -113,7 +113,7 @@ public class JSONObject
 
 	public static implicit operator bool(JSONObject o)
 	{
-		return (object)o != null;
+		return o != null;
 	}
 
 	/// <summary>Freezes the object as its serialised text.</summary>

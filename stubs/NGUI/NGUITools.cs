@@ -9,7 +9,7 @@ public static class NGUITools
 
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		return Attach(parent, (GameObject)Object.Instantiate(prefab));
+		return Attach(parent, Object.Instantiate(prefab));
 	}
 
 	private static GameObject Attach(GameObject parent, GameObject go)

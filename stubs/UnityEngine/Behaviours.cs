@@ -34,7 +34,7 @@ namespace UnityEngine
 		{
 			if (!gameObject.live)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine(this, routine);
